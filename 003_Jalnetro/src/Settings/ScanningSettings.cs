@@ -1,0 +1,8 @@
+using System;
+
+/// <summary>
+/// The scanning settings.
+/// </summary>
+public class ScanningSettings
+{
+}
