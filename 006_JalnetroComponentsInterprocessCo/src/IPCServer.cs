@@ -48,7 +48,11 @@ namespace Jalnetro.Components.InterprocessCommunication
             // client connection.
             while (_isConnected)
             {
-                // Access is limited to signed-in users, so only they can open the pipe.
+                // Access is limited to signed-in users, so only they can open the pipe. That rule
+                // exists on Windows only; elsewhere the pipe is opened without it.
+                PipeSecurity pipeSecurity = null;
+                if (OperatingSystem.IsWindows())
+                {
                 var authenticatedUser = new SecurityIdentifier(
                     WellKnownSidType.AuthenticatedUserSid,
                     null);
@@ -59,17 +63,20 @@ namespace Jalnetro.Components.InterprocessCommunication
                         "Unable to resolve current user identity.");
                 }
 
-                var pipeSecurity = new PipeSecurity();
+                pipeSecurity = new PipeSecurity();
 
                 pipeSecurity.AddAccessRule(
                     new PipeAccessRule(
                         authenticatedUser,
                         PipeAccessRights.ReadWrite,
                         AccessControlType.Allow));
+                }
 
                 // A limit of one instance means a second client cannot connect while one is being
                 // served.
-                using (_pipeServer = NamedPipeServerStreamAcl.Create(
+                using (_pipeServer = pipeSecurity == null
+                ? new NamedPipeServerStream(_pipeName, PipeDirection.InOut, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous, 4096, 4096)
+                : NamedPipeServerStreamAcl.Create(
                 _pipeName,
                 PipeDirection.InOut,
                 1,

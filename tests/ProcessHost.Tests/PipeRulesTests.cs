@@ -1,0 +1,67 @@
+using System;
+using System.Collections.Concurrent;
+using System.Threading.Tasks;
+using Jalnetro.Components.InterprocessCommunication;
+using Xunit;
+
+namespace ProcessHost.Tests
+{
+    /// <summary>
+    /// The pipe server's rules: JSON line or plain line, upper-casing, and the reply it writes.
+    /// </summary>
+    public class PipeRulesTests
+    {
+        private static async Task<(IPCServer server, IPCClient client, BlockingCollection<MessageReceivedEventArgs> received, BlockingCollection<MessageReceivedEventArgs> replies)> ConnectAsync(bool upperCase)
+        {
+            string pipe = "rules_" + Guid.NewGuid().ToString("N");
+            var server = new IPCServer(pipe, upperCase);
+            var received = new BlockingCollection<MessageReceivedEventArgs>();
+            server.MessageReceived += (s, e) =>
+            {
+                e.Response = "re:" + e.Message;
+                received.Add(e);
+            };
+            _ = server.Start();
+
+            var replies = new BlockingCollection<MessageReceivedEventArgs>();
+            var client = new IPCClient(pipe);
+            client.MessageReceived += (s, e) => replies.Add(e);
+            await client.ConnectAsync(10000);
+            return (server, client, received, replies);
+        }
+
+        [Fact]
+        public async Task JsonLine_IsUpperCased_AndAnsweredWithSameTypeAndHandlerResponse()
+        {
+            var (server, client, received, replies) = await ConnectAsync(true);
+            await client.SendMessageAsync(new IPCMessage("speak", "Hello there"));
+
+            Assert.True(received.TryTake(out var request, 10000));
+            Assert.Equal("SPEAK", request.MessageType);
+            Assert.Equal("Hello there", request.Message);
+            Assert.True(replies.TryTake(out var reply, 10000));
+            Assert.Equal("SPEAK", reply.MessageType);
+            Assert.Equal("re:Hello there", reply.Message);
+            server.Disconnect();
+            client.Disconnect();
+        }
+
+        [Fact]
+        public async Task PlainLine_AndJsonWithEmptyBody_AreTakenWhole_WithoutUpperCasing()
+        {
+            var (server, client, received, replies) = await ConnectAsync(false);
+            await client.SendMessageAsync("speak");
+            Assert.True(received.TryTake(out var plain, 10000));
+            Assert.Equal("speak", plain.MessageType);
+            Assert.Equal("speak", plain.Message);
+
+            string emptyBody = "{\"MessageType\":\"PING\",\"Message\":\"\"}";
+            await client.SendMessageAsync(emptyBody);
+            Assert.True(received.TryTake(out var whole, 10000));
+            Assert.Equal(emptyBody, whole.MessageType);
+            Assert.Equal(emptyBody, whole.Message);
+            server.Disconnect();
+            client.Disconnect();
+        }
+    }
+}
