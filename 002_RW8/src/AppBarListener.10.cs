@@ -15,9 +15,8 @@ using PredictionPresentation;
 using CommonControls;
 using TalkAndType;
 using Jalnetro.ReadAndWrite.CheckIt;
-using Licensing;
+using Jalnetro.ReadAndWrite.Licensing;
 using SpellingPresentation;
-using FactFinderWizard;
 using Highlighter;
 using Microsoft.Win32;
 using System.Collections.Generic;
@@ -28,8 +27,7 @@ using System.Windows;
 using Jalnetro_Presentation_Services;
 using Jalnetro_Presentation_Services.Common_Dialogs;
 using RW8;
-using Analytics;
-using SystemHotkey;
+using HighlightingEngine = Highlighter.FunctionBank;
 
 namespace RW8
 {

@@ -22,6 +22,7 @@ using Jalnetro_Technical_Services.General;
 using VerbConjugation;
 using WordCloud;
 using HighlightingEngine = Highlighter.FunctionBank;
+using AnalyticsCapture = Highlighter_AppBar.AnalyticsCapture.AnalyticsCapture;
 
 namespace RW8
 {

@@ -14,6 +14,7 @@ using ScanningPresentation;
 using Jalnetro.ReadAndWrite.Licensing;
 using Jalnetro_Presentation_Services.Common_Dialogs;
 using Jalnetro_Technical_Services.General;
+using HighlightingEngine = Highlighter.FunctionBank;
 
 namespace RW8
 {

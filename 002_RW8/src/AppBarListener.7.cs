@@ -1,6 +1,4 @@
 using Highlighter;
-using SystemModules.Application.Helpers.ColorWrappers;
-using SystemModules.StringHelpers;
 using System;
 using System.ComponentModel;
 using System.Diagnostics;
@@ -14,16 +12,13 @@ using Jalnetro_Application_Services.Activity_Logging;
 using Jalnetro.ReadAndWrite.Licensing;
 using Jalnetro_Presentation_Services;
 using THControls;
-using JalneTro.Account;
-using JalneTro.Account.Events;
+using HighlightingEngine = Highlighter.FunctionBank;
+using AnalyticsCapture = Highlighter_AppBar.AnalyticsCapture.AnalyticsCapture;
 
 #pragma warning disable 414
 
 namespace RW8
 {
-    using Core;
-    using Windows;
-
     /// <summary>
     /// 
     /// </summary>

@@ -10,28 +10,19 @@ using System.Windows;
 using System.Windows.Forms;
 using CommonControls;
 using Dictionary_Presentation_Layer;
-using FactFinderWizard2;
-using HighlightingEngine;
+using static Highlighter.FunctionBank;
 using Homophones;
-using Licensing;
 using Microsoft.Win32;
 using PredictionInterface;
 using PredictionPresentation;
 using ScanningPresentation;
-using SpellAloud;
 using SpellingPresentation;
 using SpellInterface;
 using SpellPresentation;
-using SpeechInput;
-using Jalnetro.Components.Common;
-using Jalnetro.Components.GoogleAnalytics4;
 using Jalnetro.ReadAndWrite.Licensing;
 using Jalnetro_Presentation_Services;
 using Jalnetro_Presentation_Services.Common_Dialogs;
 using THControls;
-using THCalculators2;
-using Vocab;
-using WordWiz;
 using Application = System.Windows.Forms.Application;
 using DataFormats = System.Windows.Forms.DataFormats;
 using IDataObject = System.Windows.Forms.IDataObject;
@@ -47,7 +38,7 @@ using ScanningParams = ApplicationSettings;
 namespace RW8
 
 {
-    public partial class AppBarListener : THS_AppBar.IAppBarListener, IDisposable,
+    public partial class AppBarListener : IAppBarListener, IDisposable,
                                           IScanningListener,
                                           IPictureDictionaryListener,
                                           IPredictionListener,

@@ -1,40 +1,12 @@
 using Mind_Mapping.Property_Controller;
 using Mind_Mapping.Property_Interfaces;
-using ReadAndWriteEN.VersionControl;
-using ReadAndWriteEN.VersionControl.UI;
-using ReadAndWriteEN.VersionControl.UI.Models;
-using ReadAndWriteEN.VersionControl.UI.Utils;
-using ScanningControls;
 using ScanningPresentation;
-using ScanningPresentation.SpeechProcess;
-using Jalnetro.Components.Analytics;
-using Jalnetro.Components.Common;
-using Jalnetro.Components.GoogleAnalytics4;
 using Jalnetro.Components.Prediction;
-using Jalnetro.Components.TextToSpeech;
-using Jalnetro.QuantumJalneTro.ReadAndWrite.CheckIt;
-using Jalnetro.ReadAndWrite.Analytics;
-using Jalnetro.ReadAndWrite.Common.Resources;
-using Jalnetro.ReadAndWrite.Daisy;
-using Jalnetro.ReadAndWrite.Dictionary.Advanced;
-using Jalnetro.ReadAndWrite.Dictionary.Common;
-using Jalnetro.ReadAndWrite.Dictionary.Storage;
-using Jalnetro.ReadAndWrite.Highlighting;
-using Jalnetro.ReadAndWrite.Highlighting.BackgroundWorkers;
-using Jalnetro.ReadAndWrite.Highlighting.Rtf;
-using Jalnetro.ReadAndWrite.Homophone;
 using Jalnetro.ReadAndWrite.Licensing;
-using Jalnetro.ReadAndWrite.Prediction;
 using Jalnetro.ReadAndWrite.PropertyController;
-using Jalnetro.ReadAndWrite.Scanning.Ocr.AbstractionLayer.Interfaces;
-using Jalnetro.ReadAndWrite.Scanning.Ocr.AbstractionLayer.Model;
-using Jalnetro.ReadAndWrite.Scanning.Ocr.Interfaces;
-using Jalnetro.ReadAndWrite.Settings;
-using Jalnetro.ReadAndWrite.SpeechInput;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using RW8.Properties;
 using Speech;
 using System;
 using System.Collections;
@@ -53,6 +25,7 @@ using System.Threading.Tasks;
 using System.Web;
 using System.Windows;
 using System.Windows.Forms;
+using HighlightingEngine = Highlighter.FunctionBank;
 namespace RW8
 {
         #region AppBarListener
@@ -410,7 +383,7 @@ namespace RW8
 
         public void PassThoughCommandLineArgs(string userPath, string adminPath)
         {
-            _passedUserPath = userPath;
+            _userpath = userPath;
             _passedAdminPath = adminPath;
         }
 

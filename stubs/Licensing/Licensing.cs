@@ -132,7 +132,7 @@ namespace Jalnetro.ReadAndWrite.Licensing
 
         public bool Reseller { get; private set; }
 
-        public bool RW_Medical { get; private set; }
+        public int RW_Medical { get; private set; }
 
         /// <summary>
         /// The licensed features by name; always empty.

@@ -103,6 +103,8 @@ namespace MaterialDesignThemes.Wpf
             if (!args.IsCancelled)
             {
                 popup.IsOpen = false;
+                // The dialog content is handed back, so it can be shown again.
+                ((Border)popup.Child).Child = null;
                 popup.Child = null;
                 opener = null;
             }

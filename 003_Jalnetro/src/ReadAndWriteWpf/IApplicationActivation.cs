@@ -1,11 +1,4 @@
-using System.Windows;
-using System.Windows.Interop;
-using RW8;
-using Jalnetro.ReadAndWrite.Licensing;
-using MessageBoxDialog = Jalnetro_Presentation_Services.Common_Dialogs.MessageBoxDialog;
-using PresentationResources = CommonControls;
-
-namespace ReadAndWriteWpf
+namespace Jalnetro.ReadAndWrite.Licensing
 {
 	/// <summary>
 	/// Sign-out, licence checking and email sign-in entry points for the desktop app.

@@ -41,6 +41,11 @@ public class SpellingSettings : SettingsPart
 
     public bool optIgnoreMixedDigits { get; set; } = true;
 
+    /// <summary>
+    /// Whether the professional word list is used; offered only to licences that include it.
+    /// </summary>
+    public bool ProfessionalDictionary { get; set; }
+
     public string mainAdminCustomDicFileName { get; set; } = string.Empty;
 
     public string mainAutoCorrectFileName { get; set; } = string.Empty;

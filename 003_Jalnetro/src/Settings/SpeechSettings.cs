@@ -89,6 +89,11 @@ public class SpeechSettings : SettingsPart, RW8.IVoiceSettings
         set => Set(ref readTheWeb, value);
     }
 
+    /// <summary>
+    /// Whether the toolbar's own windows may speak the words they are given.
+    /// </summary>
+    public bool IsInstructionSpeechEnabled { get; set; } = true;
+
     public bool ContinuousReading
     {
         get => continuousReading;

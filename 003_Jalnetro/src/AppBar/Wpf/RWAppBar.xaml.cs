@@ -22,6 +22,7 @@ using Jalnetro.WindowMessageCoordination;
 using Jalnetro.WindowMessageCoordination.Models;
 using RW8;
 using Uri = System.Uri;
+using HighlightingEngine = Highlighter.FunctionBank;
 
 namespace Jalnetro.AppBar.Wpf
 {

@@ -1,5 +1,3 @@
-using Analytics = Jalnetro.ReadAndWrite.Analytics;
-
 using System;
 using System.IO;
 using Jalnetro.ReadAndWrite.Licensing;

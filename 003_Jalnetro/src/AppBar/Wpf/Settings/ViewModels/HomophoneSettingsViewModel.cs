@@ -79,7 +79,7 @@ namespace Jalnetro.AppBar.Wpf.Settings.ViewModels
                     homophoneSettings.IncludeConfusables = value;
                     // The reload runs after the new value is stored, so the loaded data follows
                     // it.
-                    Homophones.Instance.ReloadHomophones();
+                    RW8.Homophones.Homophones.Instance.ReloadHomophones();
                     RaisePropertyChangedEvent("IncludeConfusables");
                 }
             }
@@ -172,7 +172,7 @@ namespace Jalnetro.AppBar.Wpf.Settings.ViewModels
 
                 {
                     homophoneSettings.BasicDatabase = value.Key;
-                    Homophones.Instance.ReloadHomophones();
+                    RW8.Homophones.Homophones.Instance.ReloadHomophones();
                     RaisePropertyChangedEvent("SelectedDatabaseName");
                 }
             }

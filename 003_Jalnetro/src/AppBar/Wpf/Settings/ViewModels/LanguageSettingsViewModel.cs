@@ -1,4 +1,5 @@
 using CommonControls;
+using Jalnetro.ReadAndWrite.UI;
 using System;
 using System.Collections.ObjectModel;
 using Jalnetro.ReadAndWrite.UI.Settings.CultureExtension;

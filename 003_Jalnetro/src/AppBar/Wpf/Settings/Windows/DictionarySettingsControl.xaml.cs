@@ -1,12 +1,11 @@
 using Jalnetro.AppBar.Wpf.Settings.ViewModels;
-using Jalnetro.AppBar.Wpf.Settings.Controls;
 
 namespace Jalnetro.AppBar.Wpf.Settings.Windows
 {
     /// <summary>
     /// The code-behind class for the Dictionary settings control
     /// </summary>
-    public partial class DictionarySettingsControl : Controls.SettingsSectionControl
+    public partial class DictionarySettingsControl : SettingsSectionControl
     {
         /// <summary>
         /// Default constructor

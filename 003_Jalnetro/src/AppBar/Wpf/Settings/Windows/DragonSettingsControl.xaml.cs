@@ -1,4 +1,3 @@
-using Jalnetro.AppBar.Wpf.Settings.Controls;
 using System.Windows;
 using System.Windows.Controls.Primitives;
 
@@ -7,7 +6,7 @@ namespace Jalnetro.AppBar.Wpf.Settings.Windows
     /// <summary>
     /// The code-behind class for the Dragon NaturallySpeaking settings control
     /// </summary>
-    public partial class DragonSettingsControl : Controls.SettingsSectionControl
+    public partial class DragonSettingsControl : SettingsSectionControl
     {
         /// <summary>
         /// Default constructor

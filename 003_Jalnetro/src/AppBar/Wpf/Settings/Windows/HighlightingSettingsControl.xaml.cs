@@ -1,12 +1,11 @@
 using Jalnetro.AppBar.Wpf.Settings.ViewModels;
-using Jalnetro.AppBar.Wpf.Settings.Controls;
 
 namespace Jalnetro.AppBar.Wpf.Settings.Windows
 {
     /// <summary>
     /// The code-behind class for the Highlighting settings control
     /// </summary>
-    public partial class HighlightingSettingsControl : Controls.SettingsSectionControl
+    public partial class HighlightingSettingsControl : SettingsSectionControl
     {
         /// <summary>
         /// Default constructor

@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using Settings;
 
 namespace Jalnetro.AppBar.Wpf.Settings.Windows
 {

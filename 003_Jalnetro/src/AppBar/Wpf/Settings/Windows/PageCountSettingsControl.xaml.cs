@@ -1,7 +1,6 @@
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Input;
-using Settings;
 
 namespace Jalnetro.AppBar.Wpf.Settings.Windows
 {

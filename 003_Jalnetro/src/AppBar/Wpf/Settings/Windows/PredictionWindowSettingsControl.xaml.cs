@@ -1,5 +1,4 @@
 using Jalnetro.AppBar.Wpf.Settings.ViewModels;
-using Jalnetro.AppBar.Wpf.Settings.Controls;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -9,7 +8,7 @@ namespace Jalnetro.AppBar.Wpf.Settings.Windows
     /// <summary>
     /// The code-behind class for the Prediction windows settings control
     /// </summary>
-    public partial class PredictionWindowSettingsControl : Controls.SettingsSectionControl
+    public partial class PredictionWindowSettingsControl : SettingsSectionControl
     {
         /// <summary>
         /// Default constructor

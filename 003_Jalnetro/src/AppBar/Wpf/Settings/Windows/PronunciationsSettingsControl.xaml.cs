@@ -1,5 +1,4 @@
 using MaterialDesignThemes.Wpf;
-using Settings;
 using System.Windows.Controls;
 using Jalnetro.AppBar.Wpf.Settings.ViewModels;
 

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Jalnetro.AppBar.Wpf.Settings.Controls;
 using Jalnetro.AppBar.Wpf.Settings.ViewModels;
 using System.Windows.Input;
 using System.Text.RegularExpressions;
@@ -11,7 +10,7 @@ using TextBox = System.Windows.Controls.TextBox;
 
 namespace Jalnetro.AppBar.Wpf.Settings.Windows
 {
-    public partial class ScanOutputSettingsControl : Controls.SettingsSectionControl
+    public partial class ScanOutputSettingsControl : SettingsSectionControl
     {
         /// <summary>
         /// Default constructor

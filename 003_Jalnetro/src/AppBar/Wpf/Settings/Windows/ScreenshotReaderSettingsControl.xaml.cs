@@ -1,4 +1,3 @@
-using Settings;
 using System.Windows;
 using System.Windows.Automation.Peers;
 using System.Windows.Automation.Provider;

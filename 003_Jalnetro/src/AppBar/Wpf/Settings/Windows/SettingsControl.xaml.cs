@@ -3,9 +3,6 @@ using Homophones.UI.Settings.Windows;
 using RW8;
 using Prism.Mvvm;
 using RW8.Core.FeatureNotifier;
-using RW8.Speech.VoiceEngines;
-using RW8.UI.Settings.Windows;
-using Settings;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -15,7 +12,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using Jalnetro.AppBar.Wpf.Settings.ViewModels;
-using Jalnetro.Licensing;
 using Jalnetro.ReadAndWrite;
 using Jalnetro.ReadAndWrite.UI.Settings.Windows;
 using Jalnetro.ReadAndWrite.UI.Settings.ViewModels;
@@ -32,7 +28,7 @@ namespace Jalnetro.AppBar.Wpf.Settings.Windows
     /// </summary>
     public partial class SettingsControl : UserControl
     {
-        private const string EncryptionKey = "ENCRYPTION_KEY_PLACEHOLDER";
+        internal const string EncryptionKey = "ENCRYPTION_KEY_PLACEHOLDER";
 
         private Dictionary<string, Tuple<SettingsSectionControl, SettingsSectionControl>> settingsSectionControls;
 

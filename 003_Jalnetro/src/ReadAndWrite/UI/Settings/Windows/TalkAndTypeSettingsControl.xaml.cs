@@ -1,4 +1,3 @@
-using Settings;
 using Jalnetro.AppBar.Wpf.Settings.Windows;
 
 namespace Jalnetro.ReadAndWrite.UI.Settings.Windows

@@ -1,0 +1,228 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Xml.Serialization;
+using Microsoft.Win32;
+using Moq;
+using RW8;
+using THControls;
+using WordCloud;
+using Xunit;
+
+namespace RW8.Tests
+{
+    /// <summary>
+    /// The application class as the toolbar starts it, with a stand-in window and toolbar.
+    /// </summary>
+    internal class TestApplication : ApplicationClass
+    {
+        public TestApplication(string userPath, string adminPath)
+            : base(userPath, adminPath, false, true, new Mock<IMyAppBar>().Object, new Mock<IToolBarControl>().Object)
+        {
+        }
+
+        public AppBarListener Listener => _appBarListener;
+
+        public void Start() => Initialise();
+    }
+
+    /// <summary>
+    /// The controller's jobs whose logic needs no WPF: settings export, import, delete, backup and
+    /// restore, prediction language folders, word cloud prohibited words, hotkey gating, the
+    /// activity log, run at sign-in, the Word check and the interaction gate. Settings paths are
+    /// joined with "\" as on Windows, which here makes names in the parent folder.
+    /// </summary>
+    public class AppBarListenerTests : IDisposable
+    {
+        private readonly string _root = Path.Combine(Path.GetTempPath(), "rw8tests-" + Guid.NewGuid().ToString("N"));
+        private readonly string _user;
+        private readonly string _admin;
+
+        public AppBarListenerTests()
+        {
+            _user = Path.Combine(_root, "user");
+            _admin = Path.Combine(_root, "admin");
+            Directory.CreateDirectory(_admin);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(_root, true);
+        }
+
+        private static object Call(object target, string method, params object[] args)
+        {
+            return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
+        }
+
+        private AppBarListener CreateListener()
+        {
+            return new TestApplication(_user, _admin).Listener;
+        }
+
+        [Fact]
+        public void TakeSettingsHomeCopiesTheUserFilesButTheMindMapStore()
+        {
+            AppBarListener listener = CreateListener();
+            string source = Path.Combine(_root, "source");
+            string export = Path.Combine(_root, "export");
+            Directory.CreateDirectory(source);
+            Directory.CreateDirectory(export);
+            File.WriteAllText(Path.Combine(source, "custom.dic"), "word");
+            File.WriteAllText(Path.Combine(source, "MainDataStore.xml"), "<store/>");
+
+            Call(listener, "CopySettings", source, export, true);
+
+            Assert.Equal("word", File.ReadAllText(export + "\\custom.dic"));
+            Assert.False(File.Exists(export + "\\MainDataStore.xml"));
+        }
+
+        [Fact]
+        public void ImportAcceptsOnlyAFolderHoldingTheSettingsFiles()
+        {
+            AppBarListener listener = CreateListener();
+            string folder = Path.Combine(_root, "saved");
+            string perUser = Path.Combine(folder, "PerUserData");
+            Directory.CreateDirectory(perUser);
+            string[] files = { "auto.dic", "cache.dic", "custom2.dic", "custom.dic", "map.dic", "phon.dat", Storage.RWCurrentSettingsFileName, "Spelllog.txt", "user.prd" };
+            foreach (string file in files)
+            {
+                File.WriteAllText(Path.Combine(perUser, file), "");
+            }
+
+            Assert.False((bool)Call(listener, "ValidateFolder", folder));
+            File.WriteAllText(Path.Combine(perUser, "extra.txt"), "");
+            Assert.True((bool)Call(listener, "ValidateFolder", folder));
+            Directory.CreateDirectory(Path.Combine(folder, "Other"));
+            Assert.False((bool)Call(listener, "ValidateFolder", folder));
+        }
+
+        [Fact]
+        public void DeleteSettingsRemovesTheSettingsAndLockFiles()
+        {
+            AppBarListener listener = CreateListener();
+            listener.PassThoughCommandLineArgs(_user, _admin);
+            File.WriteAllText(_user + "\\" + Storage.RWCurrentSettingsFileName, "");
+            File.WriteAllText(_user + "\\LockedChecker.dat", "");
+
+            Assert.True(listener.DeleteSettingsFile());
+            Assert.False(File.Exists(_user + "\\" + Storage.RWCurrentSettingsFileName));
+            Assert.False(File.Exists(_user + "\\LockedChecker.dat"));
+        }
+
+        [Fact]
+        public void SettingsIniIsBackedUpAtStartAndRestored()
+        {
+            string backup = Path.GetTempPath() + "\\settings.ini";
+            string restore = Path.GetTempPath() + "\\Settings.ini";
+            File.Delete(backup);
+            Directory.CreateDirectory(_user);
+            File.WriteAllText(_user + "\\Settings.ini", "[General]\n");
+
+            AppBarListener listener = CreateListener();
+            Assert.True(File.Exists(backup));
+            File.Delete(backup);
+
+            File.WriteAllText(restore, "[General]\nApplicationTitle=Restored\n");
+            Call(listener, "CopySettingsINIfromPC");
+            File.Delete(restore);
+            Assert.Contains("Restored", File.ReadAllText(_user + "\\settings.ini"));
+        }
+
+        [Fact]
+        public void PredictionUsesTheNewestLanguageVersionFolder()
+        {
+            AppBarListener listener = CreateListener();
+            string current = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = _root;
+            try
+            {
+                string language = Path.Combine(@"C:\Program Files (x86)\Jalnetro\Languages\Prediction", "da-DK");
+                Directory.CreateDirectory(Path.Combine(language, "1.1.0.9"));
+                Directory.CreateDirectory(Path.Combine(language, "1.1.0.10"));
+
+                Assert.Equal(Path.Combine(language, "1.1.0.10"), (string)Call(listener, "GeneratePathToLangFilesPrediction", "da-DK"));
+                Assert.Equal("", (string)Call(listener, "GeneratePathToLangFilesPrediction", "sv-SE"));
+            }
+            finally
+            {
+                Environment.CurrentDirectory = current;
+            }
+        }
+
+        [Fact]
+        public void WordCloudProhibitedWordsComeFromTheAdminFolder()
+        {
+            AppBarListener listener = CreateListener();
+            WordCloudFilteredWords words = new WordCloudFilteredWords();
+            words.FilteredWord.Add("forbidden");
+            using (StreamWriter writer = new StreamWriter(_admin + "\\WCProhibit.xml"))
+            {
+                new XmlSerializer(typeof(WordCloudFilteredWords)).Serialize(writer, words);
+            }
+
+            listener.LoadWCProhibitedWords();
+
+            Assert.Equal(new[] { "forbidden" }, WordCloudFilteredWords.Instance.FilteredWord);
+        }
+
+        [Fact]
+        public void HotkeysNeedALicensedFeatureExceptKeyboardAccess()
+        {
+            AppBarListener listener = CreateListener();
+
+            Assert.True((bool)Call(listener, "CanHkBeUsed", "Keyboard Access to Read&Write", ""));
+            Assert.False((bool)Call(listener, "CanHkBeUsed", "Prediction", ""));
+        }
+
+        [Fact]
+        public void ActivityLogGetsOneQuotedLineForTheSession()
+        {
+            AppBarListener listener = CreateListener();
+
+            Call(listener, "WriteActivityLog", false);
+
+            string line = File.ReadAllText(_user + "\\actLog.txt");
+            Assert.Matches("^\"\\d\\d \\w+ \\d{4} \\d\\d:\\d\\d:\\d\\d\",\"\\d\\d:\\d\\d:\\d\\d\",\"0\",\"0\",\"\",.*\r\n$", line);
+        }
+
+        [Fact]
+        public void RunAtSignInWritesAndRemovesTheRunValue()
+        {
+            AppBarListener listener = CreateListener();
+            RegistryKey run = Registry.CurrentUser.CreateSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run");
+
+            ApplicationSettings.Instance.AppBar.RunOnStartUp = true;
+            Call(listener, "LaunchOnStartUp");
+            Assert.Equal(System.Windows.Forms.Application.ExecutablePath, run.GetValue("Read&Write"));
+
+            ApplicationSettings.Instance.AppBar.RunOnStartUp = false;
+            Call(listener, "LaunchOnStartUp");
+            Assert.Null(run.GetValue("Read&Write"));
+        }
+
+        [Fact]
+        public void WordCountsAsInstalledWhenItsClassIsRegistered()
+        {
+            AppBarListener listener = CreateListener();
+            Registry.ClassesRoot.CreateSubKey("Word.Application").Close();
+            try
+            {
+                Assert.True(listener.WordInstalled());
+            }
+            finally
+            {
+                Registry.ClassesRoot.DeleteSubKey("Word.Application");
+            }
+        }
+
+        [Fact]
+        public void NoInteractionWithoutAnActivatedLicence()
+        {
+            TestApplication application = new TestApplication(_user, _admin);
+            application.Start();
+
+            Assert.False(application.Listener.UserInteractionAllowed());
+        }
+    }
+}
