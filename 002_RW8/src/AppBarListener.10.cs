@@ -2,22 +2,11 @@ using System;
 using System.Collections;
 using System.ComponentModel;
 using System.IO;
-using System.Security.Cryptography;
-using System.Windows.Forms;
-using System.Xml.XPath;
-using System.Xml.Xsl;
 
-using SpellInterface;
 using Dictionary_Application_Layer;
 using Dictionary_Presentation_Layer;
-using PredictionInterface;
-using PredictionPresentation;
 using CommonControls;
-using TalkAndType;
-using Jalnetro.ReadAndWrite.CheckIt;
 using Jalnetro.ReadAndWrite.Licensing;
-using SpellingPresentation;
-using Highlighter;
 using Microsoft.Win32;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -26,7 +15,6 @@ using Mind_Mapping.Property_Interfaces;
 using System.Windows;
 using Jalnetro_Presentation_Services;
 using Jalnetro_Presentation_Services.Common_Dialogs;
-using RW8;
 using HighlightingEngine = Highlighter.FunctionBank;
 
 namespace RW8

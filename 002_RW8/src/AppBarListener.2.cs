@@ -14,7 +14,6 @@ using PredictionInterface;
 using PredictionPresentation;
 using ScanningPresentation;
 using TalkAndType;
-using THControls;
 using Jalnetro_Presentation_Services.Common_Dialogs;
 using Application = System.Windows.Forms.Application;
 

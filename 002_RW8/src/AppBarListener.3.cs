@@ -1,24 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using CommonControls;
-using Highlighter;
-using PredictionPresentation;
-using ScanningPresentation;
-using SpellPresentation;
-using Jalnetro.ReadAndWrite.Licensing;
-using THControls;
-using TalkAndType;
-using RW8.Homophones;
-using Newtonsoft.Json.Linq;
-using System.Windows;
 using Jalnetro_Presentation_Services.Common_Dialogs;
 using OptionsPanels;
 using PredictionInterface;
-using SpellingPresentation;
-using static ApplicationSettings;
 
 namespace RW8
 {

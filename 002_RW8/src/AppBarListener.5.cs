@@ -1,48 +1,27 @@
 using System;
 using System.IO;
 using System.Windows;
-using System.Drawing;
-using System.Timers;
-using System.Linq;
 using System.Text;
 using System.Threading;
-using System.Web;
-using System.Collections.Generic;
 using System.Windows.Forms;
-using System.Windows.Interop;
 using System.Runtime.InteropServices;
 using System.Diagnostics;
-using System.Net.NetworkInformation;
-using System.Windows.Controls;
-using System.Windows.Automation;
 using TalkAndType;
-using System.Windows.Threading;
 using Microsoft.Win32;
-using System.Security.Principal;
 using Dictionary_Presentation_Layer;
 using PredictionPresentation;
 using PredictionInterface;
-using Jalnetro_Presentation_Services;
 using Jalnetro_Presentation_Services.Common_Dialogs;
-using Jalnetro_Application_Services;
 using HighlightingEngine = Highlighter.FunctionBank;
 using static Highlighter.FunctionBank;
 using AnalyticsCapture = Highlighter_AppBar.AnalyticsCapture.AnalyticsCapture;
 using ResearchWindowToolbar;
-using Jalnetro.Components.Prediction;
 using System.ComponentModel;
 using Jalnetro.ReadAndWrite.ScreenMasking;
-using System.Windows.Forms.Integration;
 using CommonControls;
 using ScanningPresentation;
-using System.ServiceModel;
-using System.ServiceModel.Description;
-using Homophones;
-using ScreenShotOCRUtils;
 using ScreenShotDriver;
 using Scanning.Ocr.Abstractions;
-using Newtonsoft.Json;
-using System.Runtime.Remoting.Messaging;
 
 namespace RW8
 {

@@ -10,7 +10,6 @@ using Microsoft.Win32;
 using Mind_Mapping.Property_Controller;
 using Mind_Mapping.Property_Interfaces;
 using Scanning.Ocr.Abstractions;
-using ScanningPresentation;
 using Jalnetro.ReadAndWrite.Licensing;
 using Jalnetro_Presentation_Services.Common_Dialogs;
 using Jalnetro_Technical_Services.General;

@@ -1,11 +1,6 @@
-using Highlighter;
 using System;
-using System.ComponentModel;
 using System.Diagnostics;
-using System.Drawing;
 using System.IO;
-using System.Linq;
-using System.Media;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Jalnetro_Application_Services.Activity_Logging;

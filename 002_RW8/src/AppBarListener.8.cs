@@ -6,30 +6,18 @@ using System.Drawing;
 using System.IO;
 using System.Reflection;
 using System.Text;
-using System.Windows;
 using System.Windows.Forms;
 using CommonControls;
 using Dictionary_Presentation_Layer;
 using static Highlighter.FunctionBank;
-using Homophones;
-using Microsoft.Win32;
 using PredictionInterface;
 using PredictionPresentation;
 using ScanningPresentation;
 using SpellingPresentation;
-using SpellInterface;
-using SpellPresentation;
 using Jalnetro.ReadAndWrite.Licensing;
-using Jalnetro_Presentation_Services;
 using Jalnetro_Presentation_Services.Common_Dialogs;
 using THControls;
 using Application = System.Windows.Forms.Application;
-using DataFormats = System.Windows.Forms.DataFormats;
-using IDataObject = System.Windows.Forms.IDataObject;
-using MessageBox = System.Windows.Forms.MessageBox;
-using MessageBoxIcon = System.Windows.Forms.MessageBoxIcon;
-using Process = System.Diagnostics.Process;
-using ScanningParams = ApplicationSettings;
 
 
 

@@ -1,22 +1,9 @@
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
-using System.Diagnostics.CodeAnalysis;
-using System.Drawing;
-using System.Drawing.Imaging;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
-using System.Runtime.InteropServices;
-using System.Runtime.Remoting;
-using System.Security.Principal;
-using System.Threading;
-using System.Timers;
-using System.Web;
-using System.Web.Services.Description;
-using System.Windows;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using CommonControls;
@@ -29,16 +16,12 @@ using PredictionPresentation;
 using RW8.Hooking;
 using RW8.Homophones;
 using ScanningPresentation;
-using Scanning.Ocr;
-using Scanning.Ocr.Abstractions;
-using SpellInterface;
 using SpellPresentation;
 using SystemHotkey;
 using TalkAndType;
 using Jalnetro.ReadAndWrite.Licensing;
 using THControls;
 using WordCloud;
-using Timer = System.Timers.Timer;
 
 namespace RW8
 {
