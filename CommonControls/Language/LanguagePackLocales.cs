@@ -9,7 +9,7 @@ namespace CommonControls
     /// </summary>
     public static class LanguagePackLocales
     {
-        public static readonly string[] Locales = { "da-DK", "nb-NO", "nn-NO", "sv-SE" };
+        private static readonly string[] Locales = { "da-DK", "nb-NO", "nn-NO", "sv-SE" };
 
         public static bool IsGatedLocale(string locale)
         {

@@ -5,7 +5,7 @@ namespace CommonControls
     /// </summary>
     public static class StartupLanguageResolver
     {
-        public const string DefaultLanguage = "en-GB";
+        private const string DefaultLanguage = "en-GB";
 
         /// <summary>
         /// On the first run: the system UI culture when its language pack is installed, else the

@@ -8,7 +8,7 @@ namespace Jalnetro_Presentation_Services.Logging_Utilities
     /// </summary>
     public static class SystemEventLogger
     {
-        public const string Source = "Jalnetro";
+        private const string Source = "Jalnetro";
 
         /// <summary>
         /// Registers the event source, which needs administrator rights; without them the source

@@ -1,5 +1,5 @@
-// Plain form shared by the stand-ins of the product's small entry windows (fact finder wizard and
-// text entry, options panels): one labelled text box or list per field, with OK and Cancel.
+// Plain form for the fact finder wizard stand-in: one labelled text box or list per field, with
+// OK and Cancel.
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;

@@ -15,7 +15,6 @@ namespace FactFinderWizard2
     {
         private readonly List<string> _headings = new List<string>();
         private readonly Dictionary<string, string> _entry = new Dictionary<string, string>();
-        private string _adminFolder = string.Empty;
         private object _selectedHeading = string.Empty;
 
         public event FactFinderWizardEventHandler AddNewEntry;
@@ -29,7 +28,6 @@ namespace FactFinderWizard2
 
         public void setAdminFolder(ref string folder)
         {
-            _adminFolder = folder;
         }
 
         public void ShowWizard()

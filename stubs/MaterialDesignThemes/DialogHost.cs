@@ -63,14 +63,8 @@ namespace MaterialDesignThemes.Wpf
         public static void AddDialogOpenedAttachedHandler(DependencyObject element, DialogOpenedEventHandler handler) =>
             ((UIElement)element).AddHandler(DialogOpenedAttachedEvent, handler);
 
-        public static void RemoveDialogOpenedAttachedHandler(DependencyObject element, DialogOpenedEventHandler handler) =>
-            ((UIElement)element).RemoveHandler(DialogOpenedAttachedEvent, handler);
-
         public static void AddDialogClosingAttachedHandler(DependencyObject element, DialogClosingEventHandler handler) =>
             ((UIElement)element).AddHandler(DialogClosingAttachedEvent, handler);
-
-        public static void RemoveDialogClosingAttachedHandler(DependencyObject element, DialogClosingEventHandler handler) =>
-            ((UIElement)element).RemoveHandler(DialogClosingAttachedEvent, handler);
 
         private readonly Popup popup;
         private UIElement opener;

@@ -7,10 +7,6 @@ namespace SpeechRecognition
 {
     public class VistaSpeechRecognition
     {
-        public delegate void SpeechRecognitionClosedDelegate();
-
-        public event SpeechRecognitionClosedDelegate SpeechRecognitionClosedEvent;
-
         public VistaSpeechRecognition(int windowHandle, bool mobile, Locale locale)
         {
         }

@@ -9,7 +9,6 @@ namespace Windows.ApplicationModel
     public enum StartupTaskState
     {
         Disabled,
-        DisabledByUser,
         Enabled
     }
 

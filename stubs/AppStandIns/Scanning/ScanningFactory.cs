@@ -66,8 +66,6 @@ namespace ScanningPresentation
             _showStatus = showStatus;
         }
 
-        public IReadOnlyList<string> ScannerNames { get; private set; }
-
         public async void BeginDeviceEnumeration()
         {
             try
@@ -79,8 +77,8 @@ namespace ScanningPresentation
                     return;
                 }
 
-                ScannerNames = await _provider.GetScannerNamesAsync(true, CancellationToken.None);
-                _showStatus(string.Join(Environment.NewLine, ScannerNames));
+                IReadOnlyList<string> scannerNames = await _provider.GetScannerNamesAsync(true, CancellationToken.None);
+                _showStatus(string.Join(Environment.NewLine, scannerNames));
             }
             catch (Exception e)
             {

@@ -37,17 +37,17 @@ namespace Scanning.Ocr.Abstractions
     {
         public static void LogLaunch(OcrEngineKind engine, string language)
         {
-            Trace.WriteLine("Read&Write Screenshot OCR: launch with " + engine + " for " + language + ".");
+            Trace.WriteLine("Screenshot OCR: launch with " + engine + " for " + language + ".");
         }
 
         public static void LogLaunchError(OcrEngineKind engine, string error)
         {
-            Trace.WriteLine("Read&Write Screenshot OCR: " + engine + " could not start: " + error);
+            Trace.WriteLine("Screenshot OCR: " + engine + " could not start: " + error);
         }
 
         public static void LogSessionClosed(OcrEngineKind engine)
         {
-            Trace.WriteLine("Read&Write Screenshot OCR: " + engine + " session closed.");
+            Trace.WriteLine("Screenshot OCR: " + engine + " session closed.");
         }
     }
 }
