@@ -35,7 +35,7 @@ namespace RW8
         /// <summary>
         /// The hotkey that moves the keyboard focus to the toolbar; it is never locked.
         /// </summary>
-        private const string KeyboardAccessFeature = "Keyboard Access to Read&Write";
+        private const string KeyboardAccessFeature = "Keyboard Access";
 
         /// <summary>
         /// Hotkey ids (compared without regard to case) and the feature switch each one needs.

@@ -9,17 +9,17 @@ namespace Scanning.Ocr.Abstractions
     {
         public static void LogLaunch(ScanOcrEngine engine, string language)
         {
-            Trace.WriteLine("Read&Write Scan: launching " + engine + " for language " + language + ".");
+            Trace.WriteLine("Scan: launching " + engine + " for language " + language + ".");
         }
 
         public static void LogLaunchError(ScanOcrEngine engine, string message)
         {
-            Trace.WriteLine("Read&Write Scan: " + engine + " failed to launch: " + message);
+            Trace.WriteLine("Scan: " + engine + " failed to launch: " + message);
         }
 
         public static void LogWindowClosed(ScanOcrEngine engine)
         {
-            Trace.WriteLine("Read&Write Scan: " + engine + " window closed.");
+            Trace.WriteLine("Scan: " + engine + " window closed.");
         }
     }
 }
