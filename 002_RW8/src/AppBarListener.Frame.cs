@@ -35,7 +35,7 @@ namespace RW8
         /// <summary>
         /// The hotkey that moves the keyboard focus to the toolbar; it is never locked.
         /// </summary>
-        private const string KeyboardAccessFeature = "Keyboard Access";
+        private const string KeyboardAccessFeature = "Keyboard Access to Read&Write";
 
         /// <summary>
         /// Hotkey ids (compared without regard to case) and the feature switch each one needs.
@@ -273,6 +273,7 @@ namespace RW8
             _appbar.Closing += _appbar_Closing;
             _toolbar.ButtonClick += _toolbar_ButtonClick;
             _toolbar.DropClick += _toolbar_DropClick;
+            RW8.Core.FeatureNotifier.FeatureChangeNotifier.Instance.FeatureChanged += FeatureChanged;
 
             foreach (SystemHotkey.SystemHotkey hotKey in new[] { HotKey1, HotKey2, HotKey3, HotKey4, HotKey5, HotKey6, HotKey7, HotKey8, HotKey9, HotKey10, HotKey11, HotKey12, HotKey13, HotKey14 })
             {

@@ -171,7 +171,7 @@ namespace RW8.Tests
         {
             AppBarListener listener = CreateListener();
 
-            Assert.True((bool)Call(listener, "CanHkBeUsed", "Keyboard Access", ""));
+            Assert.True((bool)Call(listener, "CanHkBeUsed", "Keyboard Access to Read&Write", ""));
             Assert.False((bool)Call(listener, "CanHkBeUsed", "Prediction", ""));
         }
 

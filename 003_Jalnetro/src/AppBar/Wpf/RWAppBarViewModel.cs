@@ -49,7 +49,7 @@ namespace Jalnetro.AppBar.Wpf
 			// The bar's own buttons that have no handler in the window.
 			appBar.SettingsButton.Click += (sender, e) => appBar.ToggleQuickSettings(false);
 			appBar.HideToolbarButton.Click += (sender, e) => appBar.ToggleDiscoverableAppBar();
-			appBar.ellipsisButton.Click += (sender, e) => appBar.popExtraButtons.IsOpen = true;
+			appBar.ellipsisButton.Click += (sender, e) => { CheckUnviewable(); appBar.popExtraButtons.IsOpen = true; };
 			appBar.shareButton.Click += (sender, e) => appBar.shareDetails.IsOpen = true;
 			appBar.HelpButton.Click += (sender, e) => RaiseButtonClick("Help");
 			appBar.accountButton.Click += (sender, e) =>
@@ -299,7 +299,8 @@ namespace Jalnetro.AppBar.Wpf
 		public void ReAlign()
 		{
 			appBar.UpdateLayout();
-			if (appBar.ButtonsControlPanel != null)
+			// Before the window is loaded the buttons have no panel yet.
+			if (appBar.IsLoaded && appBar.ButtonsControlPanel != null)
 				appBar.SetButtonScrollerClipArea(appBar.Edge == AppBarEdges.Left || appBar.Edge == AppBarEdges.Right
 					? System.Windows.Forms.ScrollOrientation.VerticalScroll
 					: System.Windows.Forms.ScrollOrientation.HorizontalScroll);

@@ -422,7 +422,7 @@ namespace Jalnetro.AppBar.Wpf.Settings
                     else
                     {
                         value = ApplicationSettings.Instance.AppBar.SettingsWindow;
-                        if (Settings.ShowPassword(Encryption.Decrypt(value, "")))
+                        if (Settings.ShowPassword(Encryption.Decrypt(value, SettingsControl.EncryptionKey)))
                         {
                             Settings.EnableAdminMode();
                             adminStatusEnabled = true;
@@ -432,7 +432,7 @@ namespace Jalnetro.AppBar.Wpf.Settings
                 else
                 {
                     value = ApplicationSettings.Instance.AppBar.SettingsWindow;
-                    if (Settings.ShowPassword(Encryption.Decrypt(value, "")))
+                    if (Settings.ShowPassword(Encryption.Decrypt(value, SettingsControl.EncryptionKey)))
                     {
                         Settings.EnableAdminMode();
                         adminStatusEnabled = true;
