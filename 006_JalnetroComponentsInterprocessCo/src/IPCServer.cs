@@ -94,9 +94,14 @@ namespace Jalnetro.Components.InterprocessCommunication
                         {
                             while (_pipeServer.IsConnected && _isConnected)
                             {
-                                // A null line means the client closed its end; IsConnected then
-                                // goes false and the loop ends.
+                                // A null line means the client closed its end (IsConnected may
+                                // still read true): the loop ends, this pipe instance is disposed
+                                // and the next client is awaited.
                                 string line = await _reader.ReadLineAsync();
+                                if (line == null)
+                                {
+                                    break;
+                                }
                                 if (line != null)
                                 {
                                     MessageReceivedEventArgs args;

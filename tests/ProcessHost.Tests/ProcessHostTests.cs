@@ -43,7 +43,7 @@ namespace ProcessHost.Tests
         }
 
         [Fact]
-        public async Task Host_AnswersThroughComponent_AndEndsOnClosing()
+        public async Task Host_AnswersOneClientAfterAnother_AndEndsOnClosing()
         {
             string pipe = "test_" + Guid.NewGuid().ToString("N");
             using var parent = StartParent();
@@ -64,7 +64,21 @@ namespace ProcessHost.Tests
                 Assert.True(replies.TryTake(out var count, 10000));
                 Assert.Equal("3", count.Message);
 
-                await client.SendMessageAsync(new IPCMessage(MessageTypes.Closing, "bye"));
+                // Once the first client leaves, the next one is served, and its CLOSING ends the host.
+                // On Linux a client that connects while the host still lets the last one go lands
+                // on the closing pipe instance and is dropped, so it tries again.
+                client.Disconnect();
+                IPCClient next = null;
+                IPCMessage again = null;
+                for (int attempt = 0; attempt < 20 && again == null; attempt++)
+                {
+                    next = await ConnectAsync(pipe, m => { replies.Add(m); return Task.CompletedTask; });
+                    await next.SendMessageAsync("PING");
+                    replies.TryTake(out again, 500);
+                }
+                Assert.Equal("PONG", again?.Message);
+
+                await next.SendMessageAsync(new IPCMessage(MessageTypes.Closing, "bye"));
                 Assert.True(host.WaitForExit(10000));
             }
             finally
