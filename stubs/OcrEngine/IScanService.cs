@@ -41,6 +41,10 @@ namespace OCRScanning
     {
         public IReadOnlyList<string> FilePaths { get; private set; }
 
+        public string ScannerDeviceId { get; private set; }
+
+        public ScannerSettingsOptions ScannerSettings { get; private set; }
+
         public static ScanInput FromFiles(IReadOnlyList<string> filePaths)
         {
             return new ScanInput { FilePaths = filePaths };
@@ -48,7 +52,7 @@ namespace OCRScanning
 
         public static ScanInput FromScanner(string scannerDeviceId, ScannerSettingsOptions settings)
         {
-            return new ScanInput();
+            return new ScanInput { ScannerDeviceId = scannerDeviceId, ScannerSettings = settings };
         }
     }
 

@@ -79,10 +79,20 @@ namespace OCRScanning.Tests
         }
 
         [Fact]
-        public async Task BlankScannerIdIsRefused()
+        public async Task ScanFromScannerHandsDeviceAndScanningSettingsAndMapsResult()
         {
-            var adapter = new JalnetroScanningComponentAdapter(new RecordingScanService());
+            var service = new RecordingScanService
+            {
+                Result = Task.FromResult(new ScanResult { Success = true, PlainText = "scanned text" })
+            };
+            var adapter = new JalnetroScanningComponentAdapter(service);
+            ApplicationSettings.Instance.Scanning.DPI = 600;
 
+            OcrScanResult result = await adapter.ScanFromScannerAsync(Request(), " scanner-1 ", CancellationToken.None);
+
+            Assert.Equal("scanned text", result.PlainText);
+            Assert.Equal("scanner-1", service.Input.ScannerDeviceId);
+            Assert.Equal(600, service.Input.ScannerSettings.Dpi);
             await Assert.ThrowsAsync<ArgumentException>(
                 () => adapter.ScanFromScannerAsync(Request(), " ", CancellationToken.None));
         }
