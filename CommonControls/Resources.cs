@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Reflection;
 using System.Resources;
 using System.Threading;
 using System.Windows;
@@ -7,14 +8,14 @@ using System.Windows;
 namespace CommonControls
 {
     /// <summary>
-    /// The application's localised strings (Resources.resx and its satellite cultures), read in
-    /// the culture last set.
+    /// The application's localised strings (Resources.resx, compiled into the Resources assembly,
+    /// and its satellite cultures), read in the culture last set.
     /// </summary>
     public sealed class Resources : IResources
     {
         private static readonly Resources instance = new Resources();
 
-        private readonly ResourceManager resourceManager = new ResourceManager("CommonControls.Resources", typeof(Resources).Assembly);
+        private readonly ResourceManager resourceManager = new ResourceManager("CommonControls.Resources", Assembly.Load("Resources"));
         private CultureInfo culture = CultureInfo.CurrentUICulture;
 
         private Resources()

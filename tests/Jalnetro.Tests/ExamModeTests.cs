@@ -44,6 +44,11 @@ namespace Jalnetro.Tests
             Assert.Equal(new DateTime(2031, 5, 30).ToShortDateString(), configuration.StartDate);
             Assert.Equal(new DateTime(2031, 6, 2).ToShortDateString(), configuration.EndDate);
 
+            ApplicationSettings.Instance.CurrentPath.UserPath = folder;
+            var reloaded = new AdminSettingsViewModel("Single", FeatureChangeNotifier.Instance);
+            Assert.Equal(new DateTime(2031, 5, 30), reloaded.ExamModeStartDate);
+            Assert.Equal(new DateTime(2031, 6, 2), reloaded.ExamModeEndDate);
+
             Assert.False(examMode.ToggleExamMode(false));
             Assert.False(File.Exists(examSettingsFile));
             Assert.False(toolbarSettings.ExamMode);

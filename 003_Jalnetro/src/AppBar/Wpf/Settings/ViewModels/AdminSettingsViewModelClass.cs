@@ -13,6 +13,7 @@ using Newtonsoft.Json.Linq;
 using Prism.Commands;
 using Jalnetro.AppBar.Wpf.Settings.BL;
 using Jalnetro.AppBar.Wpf.Settings.Windows;
+using Jalnetro.ReadAndWrite.Helpers;
 using Jalnetro.ReadAndWrite.Licensing;
 using Jalnetro.ReadAndWrite.UI;
 
@@ -52,6 +53,10 @@ namespace Jalnetro.AppBar.Wpf.Settings.ViewModels
 			examModeConfiguration = new ExamModeConfiguration(this, ApplicationSettings.Instance.CurrentPath, ApplicationSettings.Instance.AppBar, Activation.GetInstance());
 			examModeOn = ApplicationSettings.Instance.AppBar.ExamMode;
 			ExportExamSettingsFileDirectoryPath = ApplicationSettings.Instance.CurrentPath.UserPath;
+			// The dates exam mode saved in the user's exam settings file, shown again after a restart
+			var examConfiguration = examModeConfiguration.GetUserExamConfiguration(ExportExamSettingsFileDirectoryPath);
+			ExamModeStartDate = DateTimeEx.ParseAsUniversalDateFormat(examConfiguration.StartDate);
+			ExamModeEndDate = DateTimeEx.ParseAsUniversalDateFormat(examConfiguration.EndDate);
 			LoggedInUser = Environment.UserName;
 
 			Users = new ObservableCollection<UserInfo>();

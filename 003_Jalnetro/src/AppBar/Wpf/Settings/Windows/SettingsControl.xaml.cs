@@ -427,6 +427,7 @@ namespace Jalnetro.AppBar.Wpf.Settings.Windows
         {
             if (!ApplicationSettings.Instance.AppBar.ExamMode)
             {
+                this.HomophonesSettings.Visibility = Visibility.Collapsed;
                 foreach (KeyValuePair<string, Tuple<SettingsSectionControl, SettingsSectionControl>> settingControl in this.settingsSectionControls)
                 {
                     this.SearchSettingSection(settingControl.Value.Item1, searchTerm.ToLower());
@@ -670,6 +671,8 @@ namespace Jalnetro.AppBar.Wpf.Settings.Windows
         /// </summary>
         private void HideAllSections()
         {
+            // Homophones is registered only for some licences, but its menu item may show under others
+            this.HomophonesSettings.Visibility = Visibility.Collapsed;
             // Hide All the Settings controls
             foreach (var set in this.settingsSectionControls)
             {
