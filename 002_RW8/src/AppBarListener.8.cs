@@ -1038,9 +1038,10 @@ namespace RW8
                     {
                         //Parse the key name
                         Keys _key = (Keys)Enum.Parse(typeof(Keys), myHotKeyItem.sKeyName);
-                        // A hotkey's press handler is kept only when both CanHkBeUsed and ExamMode
-                        // are true. The keyboard access feature below is the one exception.
-                        bool canUseHotkey = CanHkBeUsed(myHotKeyItem.sFunction, "") && ApplicationSettings.Instance.AppBar.ExamMode;
+                        // A hotkey's press handler is kept only when CanHkBeUsed allows it, in
+                        // and out of exam mode. The keyboard access feature below is the one
+                        // exception.
+                        bool canUseHotkey = CanHkBeUsed(myHotKeyItem.sFunction, "");
 
                         //Explicitly allow the keyboard access feature (feature internals will check whether it has selection)
                         if (myHotKeyItem.sFunction == KeyboardAccessFeature)

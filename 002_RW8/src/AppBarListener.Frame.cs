@@ -38,40 +38,54 @@ namespace RW8
         private const string KeyboardAccessFeature = "Keyboard Access to Read&Write";
 
         /// <summary>
-        /// Hotkey ids (compared without regard to case) and the feature switch each one needs.
-        /// Ids not listed need the feature of the same name.
+        /// Hotkey ids (compared without regard to case) and the feature item (its sName) each one
+        /// needs; Rewind and Forward go with Play. Ids not listed need the feature of the same name.
         /// </summary>
         private static readonly Dictionary<string, string> HotKeyFeatureMap = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
         {
-            { "spelling", "Spell Check" },
-            { "hidden_spelling", "Spell Check" },
+            { "spelling", "Spell" },
+            { "hidden_spelling", "Spell" },
+            { "check it", "CheckIt" },
             { "prediction", "Prediction" },
             { "hidden_prediction", "Prediction" },
             { "dictionary", "Dictionary" },
             { "hidden_dictionary", "Dictionary" },
-            { "image dictionary", "Picture Dictionary" },
-            { "hidden_image dictionary", "Picture Dictionary" },
-            { "rewind speech", "Rewind" },
-            { "hidden_rewind speech", "Rewind" },
+            { "pop-up dictionary", "Dictionary" },
+            { "image dictionary", "ImageDictionary" },
+            { "picture dictionary", "ImageDictionary" },
+            { "hidden_image dictionary", "ImageDictionary" },
             { "speak current", "Play" },
             { "hidden_speak current", "Play" },
+            { "rewind speech", "Play" },
+            { "hidden_rewind speech", "Play" },
+            { "fast forward speech", "Play" },
+            { "hidden_fast forward speech", "Play" },
             { "pause speech", "Pause" },
             { "hidden_pause speech", "Pause" },
-            { "fast forward speech", "Forward" },
-            { "hidden_fast forward speech", "Forward" },
             { "stop speech", "Stop" },
             { "hidden_stop speech", "Stop" },
             { "scan text", "Scan" },
             { "hidden_scan text", "Scan" },
-            { "audio maker", "Audio Maker" },
-            { "hidden_speech maker", "Audio Maker" },
+            { "audio maker", "AudioMaker" },
+            { "hidden_speech maker", "AudioMaker" },
+            { "talk&type", "TalkAndType" },
+            { "translator", "Translator" },
             { "hidden_translator", "Translator" },
-            { "hidden_screenshot reader", "Screenshot Reader" },
-            { "vocabulary", "Vocabulary List" },
-            { "hidden_study skills vocabulary tool", "Vocabulary List" },
-            { "pdf reader", "PDF Reader" },
-            { "hidden_pdf aloud", "PDF Reader" },
-            { "hidden_screen masking", "Screen Masking" }
+            { "screenshot reader", "ScreenshotReader_" },
+            { "hidden_screenshot reader", "ScreenshotReader_" },
+            { "highlight yellow", "StudyYellow" },
+            { "highlight blue", "StudyBlue" },
+            { "highlight green", "StudyGreen" },
+            { "highlight pink", "StudyPink" },
+            { "erase highlights", "StudyClear" },
+            { "collect highlights", "StudyCollect" },
+            { "vocabulary", "VocabList" },
+            { "hidden_study skills vocabulary tool", "VocabList" },
+            { "pdf reader", "PDFAloud" },
+            { "hidden_pdf aloud", "PDFAloud" },
+            { "screen masking", "ScreenMasking" },
+            { "hidden_screen masking", "ScreenMasking" },
+            { "voice note", "VoiceNote" }
         };
 
         #endregion

@@ -83,7 +83,6 @@ namespace RW8
             _appBarListener.RegisterForTemplateMessage();
             _appBarListener.ChangeAppBar("Toggle Scan Visibility", !_doScan, this);
             _appBarListener.ApplyToolbarButtonGroup();
-            _appBarListener.InitialBarResize();
             _appBarListener.CloseRWLauncherApplication();
             _appBarListener.CloseSplashScreen();
         }
@@ -145,10 +144,15 @@ namespace RW8
             }
         }
 
+        /// <summary>
+        /// The toolbar gets its saved width before the one resize pass, which needs a width.
+        /// </summary>
         public virtual void ShowAppBar()
         {
             _appBar.Visible = true;
             DoLicenceCheck();
+            _appBar.Width = ApplicationSettings.Instance.AppBar.Width;
+            _appBarListener.InitialBarResize();
             _appBarListener.ClickButtonsSavedInSettings();
         }
 

@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Xml.Serialization;
+using Jalnetro.AppBar.Wpf.Settings.ViewModels;
 using Microsoft.Win32;
 using Moq;
 using RW8;
@@ -16,8 +19,8 @@ namespace RW8.Tests
     /// </summary>
     internal class TestApplication : ApplicationClass
     {
-        public TestApplication(string userPath, string adminPath)
-            : base(userPath, adminPath, false, true, new Mock<IMyAppBar>().Object, new Mock<IToolBarControl>().Object)
+        public TestApplication(string userPath, string adminPath, IMyAppBar appBar = null)
+            : base(userPath, adminPath, false, true, appBar ?? new Mock<IMyAppBar>().Object, new Mock<IToolBarControl>().Object)
         {
         }
 
@@ -173,6 +176,53 @@ namespace RW8.Tests
 
             Assert.True((bool)Call(listener, "CanHkBeUsed", "Keyboard Access to Read&Write", ""));
             Assert.False((bool)Call(listener, "CanHkBeUsed", "Prediction", ""));
+        }
+
+        [Fact]
+        public void ANewUsersHotkeysAreNamedAndNeedExistingFeatures()
+        {
+            CreateListener();
+            HotKeyItem[] hotkeys = ApplicationSettings.Instance.AppBar.HotKeyItems;
+            Assert.Contains(hotkeys, h => h.sFunction == "Keyboard Access to Read&Write");
+            Assert.All(hotkeys, h => Assert.Equal("", h.sHotKey));
+            // The application loads its strings at start, before any settings page.
+            Assert.Equal("Sign in", CommonControls.Resources.Instance.GetLocalizedValue("SignIn"));
+            Assert.All(new HotKeySettingsViewModel(ApplicationSettings.Instance).hotkeyComboItem, row => Assert.False(string.IsNullOrEmpty(row.HotKey)));
+
+            var map = (Dictionary<string, string>)typeof(AppBarListener).GetField("HotKeyFeatureMap", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var features = ApplicationSettings.Instance.AppBar.FeatureItems.Select(f => f.sName).ToList();
+            Assert.All(map.Values, feature => Assert.Contains(feature, features));
+        }
+
+        [Fact]
+        public void AHotkeySetOnThePageIsSavedAndReadBack()
+        {
+            AppBarListener listener = CreateListener();
+            var rows = new HotKeySettingsViewModel(ApplicationSettings.Instance).hotkeyComboItem;
+            rows[2].KeyCombination = "Ctrl+Shift+P";
+            rows[3].KeyCombination = "Ctrl+Shift";
+            listener.StorageProperty.SaveSettings();
+
+            new Storage(_user, _admin);
+            HotKeyItem set = ApplicationSettings.Instance.AppBar.HotKeyItems[2];
+            Assert.Equal(new object[] { "Ctrl+Shift+P", "P", true, true, false }, new object[] { set.sHotKey, set.sKeyName, set.blnCtrl, set.blnShift, set.blnAlt });
+            // A combination without a key is not taken.
+            Assert.Equal("", ApplicationSettings.Instance.AppBar.HotKeyItems[3].sHotKey);
+        }
+
+        [Fact]
+        public void StartingAndShowingWritesNoNegativeWidth()
+        {
+            // A WPF window reads int.MinValue as its width until it is given one.
+            var appBar = new Mock<IMyAppBar>();
+            appBar.SetupProperty(a => a.Width, int.MinValue);
+            TestApplication application = new TestApplication(_user, _admin, appBar.Object);
+
+            application.Start();
+            application.ShowAppBar();
+
+            appBar.VerifySet(a => a.Width = It.Is<int>(w => w < 0), Times.Never());
+            Assert.Equal(ApplicationSettings.Instance.AppBar.Width, appBar.Object.Width);
         }
 
         [Fact]

@@ -469,6 +469,7 @@ namespace ReadAndWriteWpf
             // zero.
             this._wpfAppBar.FloatAppBarRect = new CommonControls.RECT(0, 0, ApplicationSettings.Instance.AppBar.FloatWidth, 0);
             this._wpfAppBar.Width = ApplicationSettings.Instance.AppBar.Width;
+            this._appBarListener.InitialBarResize();
 
             this._wpfAppBar.Edge = (AppBarEdges)ApplicationSettings.Instance.AppBar.DockType;
             this._appBarListener.ClickButtonsSavedInSettings();

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 
 /// <summary>
 /// The toolbar's own settings: its language, place, look, buttons and hotkeys, and the modes it
@@ -31,7 +32,8 @@ public class AppBarSettings : SettingsPart, RW8.IToolbarSettings, RW8.ILanguageS
         CaptureByRectangle,
         CaptureByHover,
         CaptureByFreehand,
-        ScreenshotToMSWord
+        ScreenshotToMSWord,
+        ScreenshotToReader
     }
 
     /// <summary>
@@ -41,13 +43,28 @@ public class AppBarSettings : SettingsPart, RW8.IToolbarSettings, RW8.ILanguageS
     {
         "Play", "Pause", "Stop", "Spell", "CheckIt", "Homophones", "Prediction", "Dictionary",
         "ImageDictionary", "TalkAndType", "TalkAndTypeDictation", "Translator", "Calculator",
-        "FactFinder", "ResearchFolder", "ScreenMasking", "Scan", "AudioMaker", "VoiceNote",
+        "FactFinder", "ResearchFolder", "ScreenMasking", "ScreenshotReader_", "Scan", "AudioMaker", "VoiceNote",
         "VocabList", "StudyYellow", "StudyBlue", "StudyGreen", "StudyPink", "StudyCollect",
         "StudyClear", "WordCloud", "PDFAloud"
     };
 
+    /// <summary>
+    /// The functions a hotkey can run, by the names the listener's hotkey handler knows; a new
+    /// user has no key combination for any of them.
+    /// </summary>
+    private static readonly string[] DefaultHotKeyFunctions =
+    {
+        "Spelling", "Check It", "Prediction", "Dictionary", "Pop-up Dictionary", "Picture Dictionary",
+        "Rewind Speech", "Speak Current", "Pause Speech", "Fast Forward Speech", "Stop Speech",
+        "Scan Text", "Audio Maker", "Talk&Type", "Translator", "Keyboard Access to Read&Write", "Help",
+        "Screenshot Reader", "Highlight Yellow", "Highlight Blue", "Highlight Green", "Highlight Pink",
+        "Erase Highlights", "Collect Highlights", "Vocabulary", "PDF Reader", "Screen Masking",
+        "Voice Note", "Read the Web"
+    };
+
     public AppBarSettings()
     {
+        HotKeyItems = DefaultHotKeyFunctions.Select(function => new HotKeyItem { sFunction = function, sHotKey = string.Empty }).ToArray();
         for (int i = 0; i < DefaultFeatures.Length; i++)
         {
             thButtons.Add(new thButton(DefaultFeatures[i], "Toolbar" + DefaultFeatures[i], true, DefaultFeatures[i], i));
@@ -189,7 +206,7 @@ public class AppBarSettings : SettingsPart, RW8.IToolbarSettings, RW8.ILanguageS
 
     public List<ButtonGroupItem> ButtonGroupItems { get; set; } = new List<ButtonGroupItem>();
 
-    public HotKeyItem[] HotKeyItems { get; set; } = new HotKeyItem[0];
+    public HotKeyItem[] HotKeyItems { get; set; }
 
     /// <summary>
     /// The feature switches, one for each toolbar button.

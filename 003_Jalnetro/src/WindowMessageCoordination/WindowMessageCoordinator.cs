@@ -57,8 +57,8 @@ namespace Jalnetro.WindowMessageCoordination
 			watchTimer = new DispatcherTimer { Interval = TimeSpan.FromSeconds(2) };
 			watchTimer.Tick += (sender, e) => CheckOtherApp();
 			watchTimer.Start();
+			// The first check is the first tick, so a subscriber added right after Start hears it.
 			IsRunning = true;
-			CheckOtherApp();
 		}
 
 		public void Stop()

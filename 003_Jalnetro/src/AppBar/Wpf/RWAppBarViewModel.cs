@@ -230,10 +230,13 @@ namespace Jalnetro.AppBar.Wpf
 			return IsFeatureSwitchedOn(Buttons[index].ButtonTag);
 		}
 
+		/// <summary>
+		/// A tag with no toolbar button, such as the word banks request, is never disabled.
+		/// </summary>
 		public bool getEnabled(string buttonTag)
 		{
 			var button = Find(buttonTag);
-			return button != null && button.IsEnabled;
+			return button == null || button.IsEnabled;
 		}
 
 		public void setEnabled(string buttonTag, bool enabled)

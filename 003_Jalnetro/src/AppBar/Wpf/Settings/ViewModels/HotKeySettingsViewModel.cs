@@ -1,5 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Linq;
 using CommonControls;
 using Prism.Commands;
 using Prism.Mvvm;
@@ -95,8 +96,32 @@ namespace Jalnetro.AppBar.Wpf.Settings.ViewModels
                     // The resource key is "HK_" plus the function name, with spaces and '&' each
                     // turned into '_'. For example, "Copy & Paste" becomes "HK_Copy___Paste".
                     hotkeyComboItem.Add(new GeneralHotKeyItem() { HotKey = LocExtension.GetLocalizedValue<string>("HK_" + allHotkeys[i].sFunction.Replace(' ', '_').Replace("&", "_")), KeyCombination = allHotkeys[i].sHotKey });
+                    HotKeyItem hotKeyItem = allHotkeys[i];
+                    hotkeyComboItem[hotkeyComboItem.Count - 1].PropertyChanged += (sender, e) => SetKeyCombination(hotKeyItem, ((GeneralHotKeyItem)sender).KeyCombination);
                 }
             }
+        }
+
+        /// <summary>
+        /// Takes a combination as the page shows it, e.g. "Ctrl+Shift+P": the modifiers, then a
+        /// System.Windows.Forms.Keys name. An empty combination removes the hotkey; one whose key
+        /// is no key name, or a modifier, is not taken. The listener registers the saved hotkeys
+        /// at start.
+        /// </summary>
+        private static void SetKeyCombination(HotKeyItem item, string combination)
+        {
+            string[] parts = (combination ?? string.Empty).Split('+').Select(part => part.Trim()).ToArray();
+            string keyName = parts[parts.Length - 1];
+            System.Windows.Forms.Keys key = System.Windows.Forms.Keys.None;
+            if (keyName != string.Empty && (!Enum.TryParse(keyName, true, out key) || (key & System.Windows.Forms.Keys.Modifiers) != 0))
+            {
+                return;
+            }
+            item.sHotKey = combination?.Trim() ?? string.Empty;
+            item.sKeyName = keyName == string.Empty ? null : key.ToString();
+            item.blnCtrl = parts.Contains("Ctrl", StringComparer.OrdinalIgnoreCase);
+            item.blnShift = parts.Contains("Shift", StringComparer.OrdinalIgnoreCase);
+            item.blnAlt = parts.Contains("Alt", StringComparer.OrdinalIgnoreCase);
         }
     }
 }
