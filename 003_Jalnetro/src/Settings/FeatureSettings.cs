@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 /// <summary>
 /// The spelling settings and the speller's files in the user folder.
@@ -108,6 +109,10 @@ public class ScreenshotReaderSettings : SettingsPart
         get => appendToMsWordDoc;
         set => Set(ref appendToMsWordDoc, value);
     }
+
+    public IEnumerable<AppBarSettings.Screenshot> AllCaptureBy => new[] { AppBarSettings.Screenshot.CaptureByRectangle, AppBarSettings.Screenshot.CaptureByHover, AppBarSettings.Screenshot.CaptureByFreehand };
+
+    public IEnumerable<AppBarSettings.Screenshot> AllScreenshotTo => new[] { AppBarSettings.Screenshot.ScreenshotToMSWord, AppBarSettings.Screenshot.ScreenshotToReader };
 }
 
 public class PredictionSettings : SettingsPart
@@ -123,6 +128,23 @@ public class PredictionSettings : SettingsPart
     public bool InsertSpaceAfterPred { get; set; } = true;
 
     public bool SpellCheckBeforeLearn { get; set; } = true;
+
+    public bool AutoLearnAsIType { get; set; }
+
+    public bool FollowCursor { get; set; } = true;
+
+    public bool AutoAdjustHeight { get; set; } = true;
+
+    public bool PredictOneWordAhead { get; set; }
+
+    public bool SpeakOnHover { get; set; }
+
+    /// <summary>
+    /// What a click on a predicted word does: speak it, or insert it.
+    /// </summary>
+    public bool SpeakWordWhenClicked { get; set; }
+
+    public bool InsertWordWhenClicked { get; set; } = true;
 }
 
 /// <summary>
@@ -191,6 +213,12 @@ public class DictionarySettings : SettingsPart
         get => dictionaryType;
         set => Set(ref dictionaryType, value);
     }
+
+    /// <summary>
+    /// The menu texts of the fact finder sites: the administrator's, then the user's own.
+    /// </summary>
+    public IEnumerable<string> AllWebDictionaries => AdminFactFinderSettings.Instance.AdminFactFinderHeadings.SelectMany(heading => heading.AdminFactFinderSites)
+        .Concat(ApplicationSettings.Instance.FactFinder.AdminFactFinderSites).Select(site => site.MenuText);
 }
 
 /// <summary>
@@ -293,10 +321,58 @@ public class VoiceNoteSettings : SettingsPart, RW8.IVoiceNoteSettings
 }
 
 /// <summary>
-/// The settings part handed to screen masking.
+/// The settings part handed to screen masking: the mask shown, and the colour (a colour name or
+/// "#AARRGGBB"), opacity and height (0 to 100) of each mask.
 /// </summary>
 public class ScreenMaskingSettings : SettingsPart
 {
+    public enum MaskMode
+    {
+        TintScreen,
+        UnderlineTypingLine,
+        TintTypingLine,
+        ChangePageColour,
+        UnderlineCursor
+    }
+
+    public MaskMode Mode { get; set; } = MaskMode.TintScreen;
+
+    public string TintScreenColour { get; set; } = "Black";
+
+    public int TintScreenOpacity { get; set; } = 55;
+
+    public bool ReadingLight { get; set; }
+
+    public string ReadingLightColour { get; set; } = "Yellow";
+
+    public int ReadingLightOpacity { get; set; } = 30;
+
+    public int ReadingLightHeight { get; set; } = 60;
+
+    /// <summary>
+    /// Whether only the primary screen is tinted.
+    /// </summary>
+    public bool PrimaryScreen { get; set; }
+
+    public string TintTypingLineColour { get; set; } = "Yellow";
+
+    public int TintTypingLineOpacity { get; set; } = 40;
+
+    public string UnderlineCursorColour { get; set; } = "Red";
+
+    public int UnderlineCursorOpacity { get; set; } = 100;
+
+    public int UnderlineCursorHeight { get; set; } = 4;
+
+    public string UnderlineTypingLineColour { get; set; } = "Red";
+
+    public int UnderlineTypingLineOpacity { get; set; } = 100;
+
+    public int UnderlineTypingLineHeight { get; set; } = 4;
+
+    public string ChangePageColour { get; set; } = "Yellow";
+
+    public int TintWindowOpacity { get; set; } = 30;
 }
 
 namespace RW8

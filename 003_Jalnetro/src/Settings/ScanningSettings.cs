@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 /// <summary>
 /// The scanning settings. Each change is announced under the name the toolbar controller
@@ -22,6 +23,11 @@ public class ScanningSettings : SettingsPart
     private bool pdfTextOnly;
     private int scanOutputType;
     private bool showCameras;
+    private int brightness = 50;
+    private bool autoBrightness;
+    private int contrast = 50;
+    private bool epubHeadings;
+    private bool useSaveLocation;
 
     public bool ADF
     {
@@ -121,6 +127,52 @@ public class ScanningSettings : SettingsPart
         get => showCameras;
         set => Set(ref showCameras, value);
     }
+
+    /// <summary>
+    /// 0 to 100.
+    /// </summary>
+    public int Brightness
+    {
+        get => brightness;
+        set => Set(ref brightness, value);
+    }
+
+    public bool AutoBrightness
+    {
+        get => autoBrightness;
+        set => Set(ref autoBrightness, value);
+    }
+
+    /// <summary>
+    /// 0 to 100.
+    /// </summary>
+    public int Contrast
+    {
+        get => contrast;
+        set => Set(ref contrast, value);
+    }
+
+    /// <summary>
+    /// Whether ePub output is divided by headings.
+    /// </summary>
+    public bool EpubHeadings
+    {
+        get => epubHeadings;
+        set => Set(ref epubHeadings, value);
+    }
+
+    /// <summary>
+    /// Whether scans are saved in DefaultFilePath.
+    /// </summary>
+    public bool UseSaveLocation
+    {
+        get => useSaveLocation;
+        set => Set(ref useSaveLocation, value);
+    }
+
+    public IEnumerable<int> AllResolutions => new[] { 150, 200, 300, 400, 600 };
+
+    public IEnumerable<string> AllColourModes => new[] { "Color", "Gray", "BlackAndWhite" };
 
     /// <summary>
     /// The folder scans are saved in.

@@ -26,6 +26,9 @@ public class SpeechSettings : SettingsPart, RW8.IVoiceSettings
     private string highlightingForeColour = "Black";
     private int highlightingMethod;
     private int selectionType;
+    private bool useSpeechWithDragon;
+    private string textReaderOneWordDisplayFont = "Segoe UI";
+    private int textReaderOneWordDisplayFontSize = 48;
     private ObservableCollection<PronunciationItem> pronunciationItems;
 
     public SpeechSettings()
@@ -156,6 +159,39 @@ public class SpeechSettings : SettingsPart, RW8.IVoiceSettings
         get => selectionType;
         set => Set(ref selectionType, value);
     }
+
+    /// <summary>
+    /// Whether speech works alongside Dragon NaturallySpeaking.
+    /// </summary>
+    public bool UseSpeechWithDragon
+    {
+        get => useSpeechWithDragon;
+        set => Set(ref useSpeechWithDragon, value);
+    }
+
+    /// <summary>
+    /// The font family name of the text reader's one word display.
+    /// </summary>
+    public string TextReaderOneWordDisplayFont
+    {
+        get => textReaderOneWordDisplayFont;
+        set => Set(ref textReaderOneWordDisplayFont, value);
+    }
+
+    public int TextReaderOneWordDisplayFontSize
+    {
+        get => textReaderOneWordDisplayFontSize;
+        set => Set(ref textReaderOneWordDisplayFontSize, value);
+    }
+
+    /// <summary>
+    /// The highlighting engine's HighLightingType names, in the order of their numbers.
+    /// </summary>
+    public IEnumerable<string> AllHighlightingMethods => Enum.GetNames(typeof(Highlighter.FunctionBank.HighLightingType));
+
+    public IEnumerable<string> AllHighlightingColours => Enum.GetNames(typeof(Highlighter.FunctionBank.BackColors));
+
+    public IEnumerable<int> AllFontSizes => new[] { 24, 36, 48, 72, 96 };
 
     public List<ScreenReadItem> ScreenReadItems { get; set; } = new List<ScreenReadItem>
     {

@@ -14,6 +14,11 @@ namespace Jalnetro.AppBar.Wpf.Settings.ViewModels
             this.scanningSettings = scanningSettings;
         }
 
+        /// <summary>
+        /// The scanning settings, whose output switches the page binds directly.
+        /// </summary>
+        public ScanningSettings Scanning => scanningSettings;
+
         public string DefaultFilePath
         {
             get { return scanningSettings.DefaultFilePath; }
