@@ -1,8 +1,9 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.IO.Pipes;
+using System.Linq;
 using System.Threading.Tasks;
-using Jalnetro.Components.InterprocessCommunication;
 using Xunit;
 
 namespace ProcessHost.Tests
@@ -34,12 +35,29 @@ namespace ProcessHost.Tests
             return Process.Start(new ProcessStartInfo("sleep", "60"));
         }
 
-        private static async Task<IPCClient> ConnectAsync(string pipeName, Func<IPCMessage, Task> onReply)
+        /// <summary>
+        /// Sends the lines and gives back the reply to the first, or null when the pipe drops
+        /// the client; a pipe client with no read pending closes at once when it is done.
+        /// </summary>
+        private static async Task<string> AskAsync(string pipeName, params string[] lines)
         {
-            var client = new IPCClient(pipeName);
-            client.MessageReceived += (s, e) => onReply(new IPCMessage(e.MessageType, e.Message));
+            using var client = new NamedPipeClientStream(".", pipeName, PipeDirection.InOut);
             await client.ConnectAsync(10000);
-            return client;
+            var writer = new StreamWriter(client) { AutoFlush = true };
+            try
+            {
+                await writer.WriteLineAsync(lines[0]);
+                string reply = await new StreamReader(client).ReadLineAsync();
+                foreach (string line in lines.Skip(1))
+                {
+                    await writer.WriteLineAsync(line);
+                }
+                return reply;
+            }
+            catch (IOException)
+            {
+                return null;
+            }
         }
 
         [Fact]
@@ -52,33 +70,17 @@ namespace ProcessHost.Tests
             {
                 Assert.Equal("PROCESS_READY", await host.StandardOutput.ReadLineAsync());
 
-                var replies = new System.Collections.Concurrent.BlockingCollection<IPCMessage>();
-                var client = await ConnectAsync(pipe, m => { replies.Add(m); return Task.CompletedTask; });
+                // The first client is answered through the component and leaves.
+                Assert.Contains("\"MessageType\":\"COUNT_WORDS\",\"Message\":\"3\"", await AskAsync(pipe, "{\"MessageType\":\"COUNT_WORDS\",\"Message\":\"read and write\"}"));
 
-                await client.SendMessageAsync("PING");
-                Assert.True(replies.TryTake(out var pong, 10000));
-                Assert.Equal("PING", pong.MessageType);
-                Assert.Equal("PONG", pong.Message);
-
-                await client.SendMessageAsync(new IPCMessage("COUNT_WORDS", "read and write"));
-                Assert.True(replies.TryTake(out var count, 10000));
-                Assert.Equal("3", count.Message);
-
-                // Once the first client leaves, the next one is served, and its CLOSING ends the host.
-                // On Linux a client that connects while the host still lets the last one go lands
-                // on the closing pipe instance and is dropped, so it tries again.
-                client.Disconnect();
-                IPCClient next = null;
-                IPCMessage again = null;
-                for (int attempt = 0; attempt < 20 && again == null; attempt++)
+                // A client that connects while the host still lets the last one go lands on the
+                // closing pipe instance and is dropped, so it tries again.
+                string pong = null;
+                for (int attempt = 0; attempt < 20 && pong == null; attempt++)
                 {
-                    next = await ConnectAsync(pipe, m => { replies.Add(m); return Task.CompletedTask; });
-                    await next.SendMessageAsync("PING");
-                    replies.TryTake(out again, 500);
+                    pong = await AskAsync(pipe, "PING", "CLOSING");
                 }
-                Assert.Equal("PONG", again?.Message);
-
-                await next.SendMessageAsync(new IPCMessage(MessageTypes.Closing, "bye"));
+                Assert.Contains("\"MessageType\":\"PING\",\"Message\":\"PONG\"", pong);
                 Assert.True(host.WaitForExit(10000));
             }
             finally
