@@ -64,7 +64,6 @@ public class AppBarSettings : SettingsPart, RW8.IToolbarSettings, RW8.ILanguageS
 
     public AppBarSettings()
     {
-        HotKeyItems = DefaultHotKeyFunctions.Select(function => new HotKeyItem { sFunction = function, sHotKey = string.Empty }).ToArray();
         for (int i = 0; i < DefaultFeatures.Length; i++)
         {
             thButtons.Add(new thButton(DefaultFeatures[i], "Toolbar" + DefaultFeatures[i], true, DefaultFeatures[i], i));
@@ -206,7 +205,7 @@ public class AppBarSettings : SettingsPart, RW8.IToolbarSettings, RW8.ILanguageS
 
     public List<ButtonGroupItem> ButtonGroupItems { get; set; } = new List<ButtonGroupItem>();
 
-    public HotKeyItem[] HotKeyItems { get; set; }
+    public HotKeyItem[] HotKeyItems { get; set; } = DefaultHotKeyFunctions.Select(function => new HotKeyItem { sFunction = function, sHotKey = string.Empty }).ToArray();
 
     /// <summary>
     /// The feature switches, one for each toolbar button.

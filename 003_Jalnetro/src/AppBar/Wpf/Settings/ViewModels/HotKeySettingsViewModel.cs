@@ -110,14 +110,15 @@ namespace Jalnetro.AppBar.Wpf.Settings.ViewModels
         /// </summary>
         private static void SetKeyCombination(HotKeyItem item, string combination)
         {
-            string[] parts = (combination ?? string.Empty).Split('+').Select(part => part.Trim()).ToArray();
+            combination = (combination ?? string.Empty).Trim();
+            string[] parts = combination.Split('+').Select(part => part.Trim()).ToArray();
             string keyName = parts[parts.Length - 1];
             System.Windows.Forms.Keys key = System.Windows.Forms.Keys.None;
             if (keyName != string.Empty && (!Enum.TryParse(keyName, true, out key) || (key & System.Windows.Forms.Keys.Modifiers) != 0))
             {
                 return;
             }
-            item.sHotKey = combination?.Trim() ?? string.Empty;
+            item.sHotKey = combination;
             item.sKeyName = keyName == string.Empty ? null : key.ToString();
             item.blnCtrl = parts.Contains("Ctrl", StringComparer.OrdinalIgnoreCase);
             item.blnShift = parts.Contains("Shift", StringComparer.OrdinalIgnoreCase);
