@@ -167,7 +167,14 @@ namespace OCRScanning
                 throw new InvalidOperationException("Call EnsureInitializedAsync before enumerating scanners.");
             }
 
-            IScanService service = await EnsureServiceCreatedAsync().ConfigureAwait(false);
+            IScanService service;
+            lock (_serviceGate)
+            {
+                // Read with the initialized flag under one lock, so a Cancel or release since the
+                // check above gives null instead of a fresh, never-initialized service.
+                service = _initialized ? _scanService : null;
+            }
+
             if (service == null)
             {
                 throw new InvalidOperationException("Scanning engine is not available.");
@@ -214,7 +221,14 @@ namespace OCRScanning
                 throw new InvalidOperationException("Call EnsureInitializedAsync before acquiring from scanner.");
             }
 
-            IScanService service = await EnsureServiceCreatedAsync().ConfigureAwait(false);
+            IScanService service;
+            lock (_serviceGate)
+            {
+                // Read with the initialized flag under one lock, so a Cancel or release since the
+                // check above gives null instead of a fresh, never-initialized service.
+                service = _initialized ? _scanService : null;
+            }
+
             if (service == null)
             {
                 return OcrAcquireResult.Failed("Scanning engine is not available.", null);
@@ -287,7 +301,14 @@ namespace OCRScanning
                 return 0;
             }
 
-            IScanService service = await EnsureServiceCreatedAsync().ConfigureAwait(false);
+            IScanService service;
+            lock (_serviceGate)
+            {
+                // Read with the initialized flag under one lock, so a Cancel or release since the
+                // check above gives null instead of a fresh, never-initialized service.
+                service = _initialized ? _scanService : null;
+            }
+
             if (service == null)
             {
                 return 0;

@@ -82,9 +82,9 @@ namespace OCRScanning
                                 {
                                     int equalsIndex = line.IndexOf('=');
                                     // "Languages=German;French" yields "German;French". A line
-                                    // with no '=' or ending in '=' is used whole, so "Languages="
-                                    // becomes the value "Languages=".
-                                    languagesValue = equalsIndex >= 0 && equalsIndex < line.Length - 1
+                                    // with no '=' is used whole; "Languages=" gives an empty
+                                    // value, which leaves the default.
+                                    languagesValue = equalsIndex >= 0
                                         ? line.Substring(equalsIndex + 1).Trim()
                                         : line.Trim();
                                 }

@@ -27,6 +27,10 @@ namespace OCRScanning.Tests
 
             Assert.Equal(new[] { "German", "French", "Italian" }, languages);
             Assert.Equal(ScanningLanguageSource.AdminIniFile, source);
+
+            // A key with an empty value leaves the default.
+            File.WriteAllText(adminPath + "\\ScanningLanguages.ini", "Languages=\nSpanish");
+            Assert.Equal(new[] { "English" }, ScanningLanguageResolver.GetLanguages(adminPath, "en-GB", out _));
         }
 
         [Fact]
