@@ -224,8 +224,6 @@ namespace OCRScanning
             IScanService service;
             lock (_serviceGate)
             {
-                // Read with the initialized flag under one lock, so a Cancel or release since the
-                // check above gives null instead of a fresh, never-initialized service.
                 service = _initialized ? _scanService : null;
             }
 
@@ -304,8 +302,6 @@ namespace OCRScanning
             IScanService service;
             lock (_serviceGate)
             {
-                // Read with the initialized flag under one lock, so a Cancel or release since the
-                // check above gives null instead of a fresh, never-initialized service.
                 service = _initialized ? _scanService : null;
             }
 
