@@ -461,7 +461,9 @@ namespace Jalnetro.AppBar.Wpf
 		{
 			if (MainGrid.Visibility == Visibility.Collapsed)
 			{
-				// A handler is added each time the bar is opened from the collapsed state.
+				// The handler is joined once, however often the bar is opened from the collapsed state.
+				ApplicationSettings.Instance.AppBar.PropertyChanged -=
+					AppBar_PropertyChanged;
 				ApplicationSettings.Instance.AppBar.PropertyChanged +=
 					AppBar_PropertyChanged;
 
@@ -489,15 +491,15 @@ namespace Jalnetro.AppBar.Wpf
 
 		private void AppBar_PropertyChanged(object sender, PropertyChangedEventArgs e)
 		{
-			// A market selection made while the bar is collapsed opens it.
+			// A market selection made while the bar is collapsed opens it and sends the Down event.
 			if (e.PropertyName == "MarketSelected"
 			    && MainGrid.Visibility == Visibility.Collapsed)
 			{
 				ToggleDiscoverableAppBar();
-			}
 			Analytics.Analytics.Send(
 				$"Toolbar - {Analytics.Analytics.EventAction.Trigger.ToString()} - Down",
 				1);
+			}
 		}
 
 		private void CheckMarketplace()
@@ -1712,8 +1714,9 @@ namespace Jalnetro.AppBar.Wpf
                 var hwnd = new WindowInteropHelper(this).Handle;
                 var screen = System.Windows.Forms.Screen.FromHandle(hwnd);
 
-                // Use WPF dimensions for the desktop-reserved space so other apps don't overlap this toolbar
-                var barBounds = new System.Drawing.Rectangle(Left, Top, Width, Height);
+                // Use WPF dimensions, turned into pixels like the screen's working area, for the desktop-reserved space so other apps don't overlap this toolbar
+                var toDevice = PresentationSource.FromVisual(this).CompositionTarget.TransformToDevice;
+                var barBounds = new System.Drawing.Rectangle((int)(Left * toDevice.M11), (int)(Top * toDevice.M22), (int)Math.Ceiling(Width * toDevice.M11), (int)Math.Ceiling(Height * toDevice.M22));
                 var reservedSpace = CalculateReservedSpace(edge, barBounds, screen);
 
                 _windowPositionCoordinator.NotifyDockChanged(

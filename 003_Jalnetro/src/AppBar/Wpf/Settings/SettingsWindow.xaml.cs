@@ -88,7 +88,7 @@ namespace Jalnetro.AppBar.Wpf.Settings
         }
         private void Instance_CultureChanged(object sender, EventArgs e)
         {
-            if (!ApplicationSettings.Instance.AppBar.ExamMode)
+            if (!ApplicationSettings.Instance.AppBar.ExamMode && !ApplicationSettings.Instance.AppBar.LockDownMode)
             {
                 HideShowMenuItems();
             }

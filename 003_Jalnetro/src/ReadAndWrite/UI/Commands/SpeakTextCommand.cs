@@ -24,7 +24,7 @@ namespace Jalnetro.ReadAndWrite.UI.Commands
         public SpeakTextCommand(ISpeechHookListener speechHookListener)
         {
             this.speechHookListener = speechHookListener;
-            this.speechHookListener.SpeechComponentChanged += SpeechHookListener_SpeechComponentChanged;
+            System.Windows.WeakEventManager<ISpeechHookListener, EventArgs>.AddHandler(this.speechHookListener, "SpeechComponentChanged", SpeechHookListener_SpeechComponentChanged);
             this.speechManager = speechHookListener.SpeechManager;
         }      
 

@@ -262,7 +262,7 @@ namespace Jalnetro.AppBar.Wpf.Settings.Windows
             this.settingsSectionControls.Add(this.SpeechSettings.DragonSettings.Name, new Tuple<SettingsSectionControl, SettingsSectionControl>(this.SpeechSettings.DragonSettings, this.SpeechSettings));
 
             this.settingsSectionControls.Add(this.TalkAndTypeSettings.Name, new Tuple<SettingsSectionControl, SettingsSectionControl>(this.TalkAndTypeSettings, null));
-            this.settingsSectionControls.Add(this.TalkAndTypeSettings.RecognitionSettings.Name, new Tuple<SettingsSectionControl, SettingsSectionControl>(this.TalkAndTypeSettings.RecognitionSettings, this.SpeechSettings));
+            this.settingsSectionControls.Add(this.TalkAndTypeSettings.RecognitionSettings.Name, new Tuple<SettingsSectionControl, SettingsSectionControl>(this.TalkAndTypeSettings.RecognitionSettings, this.TalkAndTypeSettings));
 
             this.settingsSectionControls.Add(this.StudySkillsSettings.Name, new Tuple<SettingsSectionControl, SettingsSectionControl>(this.StudySkillsSettings, null));
 
@@ -727,6 +727,7 @@ namespace Jalnetro.AppBar.Wpf.Settings.Windows
         private void SearchSettingSection(SettingsSectionControl settingsSection, string searchTerm)
         {
             FrameworkElement setting = null;
+            FrameworkElement foundSetting = null;
             bool foundSearchTerm = false;
             if (searchTerm.Trim() != string.Empty)
             {
@@ -737,6 +738,7 @@ namespace Jalnetro.AppBar.Wpf.Settings.Windows
                     {
                         setting.Visibility = Visibility.Visible;
                         foundSearchTerm = true;
+                        foundSetting = setting;
                     }
                     else
                     {
@@ -764,7 +766,7 @@ namespace Jalnetro.AppBar.Wpf.Settings.Windows
 
             if (foundSearchTerm && setting != null)
             {
-                var parentExpander = FindParent<Expander>(setting);
+                var parentExpander = FindParent<Expander>(foundSetting);
                 if (parentExpander != null)
                 {
                     parentExpander.IsExpanded = true;

@@ -32,7 +32,7 @@ namespace Jalnetro.AppBar.Wpf.Settings.Windows
         /// </summary>
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            var color = ((Button)sender).Background.ToString().Replace("FF","");
+            var color = ((Button)sender).Background.ToString().Replace("#FF","#");
             // Only writes when the value differs, so listeners on SelectedTheme see changes only
             // for a new theme.
             if (color != this.SelectedTheme)

@@ -56,7 +56,7 @@ namespace Jalnetro.ReadAndWrite.UI.Settings.Windows.AdminSettings
             else
             {
                 // Set before Close so Window_Closing keeps the password. It is reset if
-                // verification fails and the window stays open.
+                // verification fails or the password is empty and the window stays open.
                 ValidClose = true;
 
                 if (!viewmodel.CreateAdminAcccount)
@@ -72,6 +72,7 @@ namespace Jalnetro.ReadAndWrite.UI.Settings.Windows.AdminSettings
                     {
                         pwdLogin.Focus();
                         viewmodel.Message = "Please enter a password.";
+                        ValidClose = false;
                     }
                     else
                         this.Close();
