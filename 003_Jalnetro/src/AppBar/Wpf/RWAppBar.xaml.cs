@@ -496,9 +496,9 @@ namespace Jalnetro.AppBar.Wpf
 			    && MainGrid.Visibility == Visibility.Collapsed)
 			{
 				ToggleDiscoverableAppBar();
-			Analytics.Analytics.Send(
-				$"Toolbar - {Analytics.Analytics.EventAction.Trigger.ToString()} - Down",
-				1);
+				Analytics.Analytics.Send(
+					$"Toolbar - {Analytics.Analytics.EventAction.Trigger.ToString()} - Down",
+					1);
 			}
 		}
 

@@ -124,7 +124,8 @@ namespace Jalnetro.ReadAndWrite.UI
             animation.From = from;
             animation.To = to;
             animation.Duration = new Duration(TimeSpan.FromMilliseconds(Duration));
-            if (!storyboard.Children.Contains(animation)) storyboard.Children.Add(animation);
+            if (!storyboard.Children.Contains(animation))
+                storyboard.Children.Add(animation);
             Storyboard.SetTarget(animation, discoverabilityTabInnerPanel);
             Storyboard.SetTargetProperty(animation, propertyPath);
             storyboard.Begin();
