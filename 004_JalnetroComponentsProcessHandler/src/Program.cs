@@ -48,17 +48,20 @@ namespace Jalnetro.Components.ProcessHandler.DemoProcess
                     if (string.IsNullOrWhiteSpace(pipeName))
                     {
                         _logger.Error("Pipeline name is empty");
+                        return;
                     }
 
                     dllPath = args[2];
                     if (string.IsNullOrWhiteSpace(dllPath))
                     {
                         _logger.Error("DLL path is null or whitespace.");
+                        return;
                     }
 
                     if (!File.Exists(dllPath))
                     {
                         _logger.Error("DLL path is not valid.");
+                        return;
                     }
                 }
 
@@ -74,6 +77,7 @@ namespace Jalnetro.Components.ProcessHandler.DemoProcess
                 {
                     _logger.Error("Did not find proper object.", new InvalidOperationException(
                         "No valid IProcessor implementation found in " + dllPath));
+                    return;
                 }
 
                 _component = (IComponentReflection<ILogger>)Activator.CreateInstance(componentType);

@@ -157,6 +157,7 @@ namespace Jalnetro.Components.InterprocessCommunication
                     catch (Exception)
                     {
                         // If deserialization fails, treat the line as a plain text error
+                        args.Message = line;
                         args.IsError = true;
                     }
 

@@ -18,8 +18,8 @@ namespace Jalnetro.Components.InterprocessCommunication
         private System.IO.StreamWriter _writer;
         private System.IO.StreamReader _reader;
         /// <summary>
-        /// Lets only one SendMessageAsync write at a time, so JSON lines do not interleave on the
-        /// pipe.
+        /// Lets only one write (a SendMessageAsync or a reply) at a time, so JSON lines do not
+        /// interleave on the pipe.
         /// </summary>
         private readonly SemaphoreSlim _writerSemaphore = new SemaphoreSlim(1, 1);
 
@@ -136,7 +136,15 @@ namespace Jalnetro.Components.InterprocessCommunication
                                     {
                                         var ipcMessageStructured = new IPCMessage(messageType, args.Response);
                                         var jsonMessage = JSONHelper.SerializeObject(ipcMessageStructured);
-                                        await _writer.WriteLineAsync(jsonMessage);
+                                        await _writerSemaphore.WaitAsync();
+                                        try
+                                        {
+                                            await _writer.WriteLineAsync(jsonMessage);
+                                        }
+                                        finally
+                                        {
+                                            _writerSemaphore.Release();
+                                        }
                                     }
                                 }
                             }

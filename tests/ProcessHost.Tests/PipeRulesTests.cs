@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Concurrent;
+using System.IO;
+using System.IO.Pipes;
 using System.Threading.Tasks;
 using Jalnetro.Components.InterprocessCommunication;
 using Xunit;
@@ -62,6 +64,31 @@ namespace ProcessHost.Tests
             Assert.Equal(emptyBody, whole.Message);
             server.Disconnect();
             client.Disconnect();
+        }
+
+        [Fact]
+        public async Task Reply_WaitsForAMessageTheServerIsStillSending()
+        {
+            string pipe = "rules_" + Guid.NewGuid().ToString("N");
+            var server = new IPCServer(pipe);
+            server.MessageReceived += (s, e) => e.Response = "re:" + e.Message;
+            _ = server.Start();
+            using var client = new NamedPipeClientStream(".", pipe, PipeDirection.InOut);
+            await client.ConnectAsync(10000);
+            var writer = new StreamWriter(client) { AutoFlush = true };
+            var reader = new StreamReader(client);
+            await writer.WriteLineAsync("first");
+            Assert.Contains("re:first", await reader.ReadLineAsync());
+
+            // The client reads nothing yet, so this long message is still being written when the
+            // next request is answered.
+            string text = new string('x', 1000000);
+            Task<IPCMessage> sending = server.SendMessageAsync(new IPCMessage("NOTE", text));
+            await writer.WriteLineAsync("second");
+            Assert.Contains(text, await reader.ReadLineAsync());
+            Assert.Contains("re:second", await reader.ReadLineAsync());
+            await sending;
+            server.Disconnect();
         }
     }
 }
