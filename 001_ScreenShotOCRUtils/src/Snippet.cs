@@ -55,7 +55,8 @@ namespace ScreenShotOCRUtils
 
                     // ResizeImage stretches the capture to the virtual screen size. Form pixels
                     // match screen pixels only when the requested size equals it.
-                    using (var ss = new Snippet(ResizeImage(bitMap)))
+                    using (var screenShot = ResizeImage(bitMap))
+                    using (var ss = new Snippet(screenShot))
                     {
                         ss.Width = SystemInformation.VirtualScreen.Width;
                         ss.Height = SystemInformation.VirtualScreen.Height;
@@ -182,7 +183,7 @@ namespace ScreenShotOCRUtils
             if (SystemInformation.HighContrast)
             {
                 //Draws the background image when System High Contrast Mode is On.
-                e.Graphics.DrawImage(new Bitmap(BackgroundImage), e.ClipRectangle);
+                e.Graphics.DrawImage(BackgroundImage, e.ClipRectangle);
                 return;
             }
             base.OnPaintBackground(e);

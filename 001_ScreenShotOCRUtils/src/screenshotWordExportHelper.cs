@@ -271,7 +271,7 @@ namespace ScreenShotOCRUtils
                     source.Content.Copy();           // the entire document
 
                     target.Activate();
-                    target.Application.Selection.End = target.Content.Text.Length;
+                    target.Application.Selection.End = target.Content.End;
 
                     object collapseEnd = Word.WdCollapseDirection.wdCollapseEnd;
                     oWord.Selection.Collapse(ref collapseEnd);
@@ -315,6 +315,8 @@ namespace ScreenShotOCRUtils
                 // Any COM failure here, such as Word having no ActiveDocument, returns false so
                 // the caller falls back to the shell.
                 Trace.WriteLine("ScreenshotWordExportHelper.TryAppendToExistingWordDocument: " + ex);
+                // Close the hidden source document so it does not stay open in Word and hold the file.
+                try { if (source != null) ((Word._Document)source).Close(ref missing, ref missing, ref missing); } catch { }
                 return false;
             }
             finally

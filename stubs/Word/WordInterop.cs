@@ -46,6 +46,7 @@ namespace Word
 
     public interface Range
     {
+        int End { get; }
         string Text { get; set; }
         void Copy();
     }
