@@ -47,7 +47,6 @@ namespace Word
     public interface Range
     {
         int End { get; }
-        string Text { get; set; }
         void Copy();
     }
 
