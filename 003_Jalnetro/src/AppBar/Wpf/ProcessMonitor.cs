@@ -95,7 +95,7 @@ namespace Jalnetro.AppBar.Wpf
 						}
 					}
 				}
-			});
+			}, cancellationToken);
 
 			// Only faults are traced; a normal end after Stop does not run this.
 			task.ContinueWith((t) => Trace.WriteLine("Error in method : " + t.Exception.ToString()),
@@ -121,14 +121,18 @@ namespace Jalnetro.AppBar.Wpf
 			{
 				if (tokenSource != null)
 				{
+					if (!tokenSource.IsCancellationRequested)
+					{
+						tokenSource.Cancel();
+					}
 					tokenSource.Dispose();
 				}
 			}
 		}
 
 		/// <summary>
-		/// The exception is caught at once, so this never ends the loop; only the while condition
-		/// does.
+		/// The exception is traced and thrown on, so a stop during a sleep ends the task as
+		/// cancelled before another scan.
 		/// </summary>
 		private void CancelTaskIfRequired()
 		{
@@ -142,6 +146,7 @@ namespace Jalnetro.AppBar.Wpf
 			catch (Exception ex)
 			{
 				Trace.WriteLine("Error in method: Process Monitor:" + ex.Message);
+				throw;
 			}
 		}
 	}

@@ -36,7 +36,7 @@ namespace Jalnetro.AppBar.Wpf.Settings.BL
 
 		/// <summary>
 		/// Returns the mode actually in effect: an "on" request can come back false if the settings
-		/// file could not be created. An "off" request returns false even when deletion fails.
+		/// file could not be created, and an "off" request true if it could not be deleted.
 		/// </summary>
 		public bool ToggleExamMode(bool switchOn)
 		{
@@ -50,7 +50,7 @@ namespace Jalnetro.AppBar.Wpf.Settings.BL
 			}
 			else
 			{
-				SwitchExamModeOff();
+				SwitchExamModeOff(out examMode);
 			}
 			
 			if (_adminSettingsViewModel.SettingSectionToggle != null)
@@ -70,14 +70,16 @@ namespace Jalnetro.AppBar.Wpf.Settings.BL
 			Analytics.Analytics.Send(string.Format("Exam Mode - {0} - {1}", Analytics.Analytics.EventAction.On.ToString(), "ON"), 1);
 		}
 
-		protected virtual void SwitchExamModeOff()
+		protected virtual void SwitchExamModeOff(out bool examMode)
 		{
+			examMode = false;
 			if (!_adminSettingsViewModel.DeleteExamSettingsFile())
 			{
 				MessageBoxDialog messageDialog = new MessageBoxDialog();
 				messageDialog.WindowTitle = CommonControls.Resources.Instance.GetLocalizedValue("ToolbarTitle");
 				messageDialog.MessageText = "Exam Mode can't be switched off. \n\nPlease switch on Debug Mode in Advanced settings to see more information.";
 				messageDialog.ShowDialog();
+				examMode = true;
 				return;
 			}
 		}

@@ -339,11 +339,11 @@ namespace Jalnetro.AppBar.Wpf.Settings.ViewModels
 
                 // Spell and CheckIt never both appear. ShowCheckIt true hides Spell, and false
                 // hides CheckIt.
-                if ((feature.sIconName.ToLower() == "spell") && (!ApplicationSettings.Instance.Spelling.ShowCheckIt))
+                if ((feature.sIconName.ToLower() == "spell") && (ApplicationSettings.Instance.Spelling.ShowCheckIt))
                 {
                     validFeature = false;
                 }
-                if ((feature.sIconName.ToLower() == "checkit") && (ApplicationSettings.Instance.Spelling.ShowCheckIt))
+                if ((feature.sIconName.ToLower() == "checkit") && (!ApplicationSettings.Instance.Spelling.ShowCheckIt))
                 {
                     validFeature = false;
                 }
@@ -363,6 +363,7 @@ namespace Jalnetro.AppBar.Wpf.Settings.ViewModels
                         ButtonIcon = _featureIcon,
                         ButtonUIName = _featureUIName,
                         ButtonIconName = feature.sIconName,
+                        ButtonIconIndex = feature.iIndex,
                         ButtonStatus = feature.sStatus
                     };
                     //postpone assignment of PropertyChanged until the Observable collection is complete,

@@ -93,7 +93,7 @@ namespace Jalnetro.AppBar.Wpf.Settings.ViewModels
                 if (homophoneSettings.HighlightColour != value)
                 {
                     homophoneSettings.HighlightColour = value;
-                    RaisePropertyChangedEvent("HighlightColour");
+                    RaisePropertyChangedEvent("HighlightColor");
                 }
             }
         }
@@ -140,6 +140,7 @@ namespace Jalnetro.AppBar.Wpf.Settings.ViewModels
             homophoneDatabases.Clear();
             homophoneDatabases.Add(new KeyValuePair<bool, string>(false, resources.GetLocalizedValue("HomoDatabaseAll")));
             homophoneDatabases.Add(new KeyValuePair<bool, string>(true, resources.GetLocalizedValue("HomoDatabaseBasic")));
+            RaisePropertyChangedEvent("SelectedDatabaseName");
         }
         public ObservableCollection<KeyValuePair<bool, string>> HomophoneDatabases
         {

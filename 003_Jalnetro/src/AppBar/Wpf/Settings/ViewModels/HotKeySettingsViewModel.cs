@@ -33,7 +33,7 @@ namespace Jalnetro.AppBar.Wpf.Settings.ViewModels
     public class HotkeyItem : BindableBase
     {
         private const string FeaturePropertyName = "Feature";
-        private const string HotkeyComboPropertyName = "HotkeyCombo";
+        private const string HotkeyComboPropertyName = "HotKeyCombo";
 
         private string _feature = string.Empty;
         public string Feature

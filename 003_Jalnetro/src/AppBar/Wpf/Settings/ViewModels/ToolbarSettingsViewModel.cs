@@ -61,11 +61,13 @@ namespace Jalnetro.AppBar.Wpf.Settings.ViewModels
             string value = ConfigurationManager.AppSettings["BlockLaunchOnStartup"];
             if (!String.IsNullOrEmpty(value) && value == "1")
             {
-                RegistryKey key =
-                        Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
-                // Passing false as the second argument means there is no exception when the value
-                // is already absent.
-                key.DeleteValue("Read&Write", false);
+                using (RegistryKey key =
+                        Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true))
+                {
+                    // Passing false as the second argument means there is no exception when the value
+                    // is already absent.
+                    key?.DeleteValue("Read&Write", false);
+                }
                 ApplicationSettings.Instance.AppBar.RunOnStartUp = false;
                 ShowLaunchOnStartup = false;
             }
@@ -160,8 +162,7 @@ namespace Jalnetro.AppBar.Wpf.Settings.ViewModels
                 if (_toolbarSettings.optToolbarBackColour != value)
                 {
                     _toolbarSettings.optToolbarBackColour = value;
-                    // The name raised here differs from this property's own name.
-                    RaisePropertyChangedEvent("optToolbarBackColour");
+                    RaisePropertyChangedEvent("ToolbarBackgroundColor");
                     SettingsAnalytics.SendToolbarToolbarColourChanged(_toolbarSettings.optToolbarBackColour);
                 }
             }
@@ -185,7 +186,7 @@ namespace Jalnetro.AppBar.Wpf.Settings.ViewModels
                         return;
                     }
                     _toolbarSettings.WorkplaceTheme = value;
-                    RaisePropertyChangedEvent("WorkplaceToolbarTheme");
+                    RaisePropertyChangedEvent("ToolbarTheme");
                 }
             }
         }

@@ -133,12 +133,12 @@ namespace Jalnetro.AppBar.Wpf.Settings.ViewModels
 				{
 					//Set the XML serializer type and get the stream reader for the XML file
 					XmlSerializer reader = new XmlSerializer(typeof(AdminTranslationLanguages));
-					System.IO.TextReader tr = new System.IO.StreamReader(XMLFilePath);
-					// Overwrites the shared AdminTranslationLanguages.Instance on every call, so
-					// after the constructor it holds whichever file was read last (From).
-					AdminTranslationLanguages.Instance = (AdminTranslationLanguages)reader.Deserialize(tr);
-					tr.Close();
-					tr = null;
+					using (System.IO.TextReader tr = new System.IO.StreamReader(XMLFilePath))
+					{
+						// Overwrites the shared AdminTranslationLanguages.Instance on every call, so
+						// after the constructor it holds whichever file was read last (From).
+						AdminTranslationLanguages.Instance = (AdminTranslationLanguages)reader.Deserialize(tr);
+					}
 
 					//Loop over the languages in the XML file and populate languages for TranslatorLanguages class
 					foreach (AdminTranslationLanguage Lang in AdminTranslationLanguages.Instance.TranslationLanguages)
