@@ -278,7 +278,7 @@ namespace RW8
                 return false;
             }
 
-            if (!settingFiles.Contains("Spelllog.txt"))
+            if (!settingFiles.Contains("spellLog.txt"))
             {
                 return false;
             }

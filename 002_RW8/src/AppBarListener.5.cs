@@ -368,7 +368,7 @@ namespace RW8
 #if !READPLAYER
             // Detecting the user log's off through this event
             // Unlock is not a concerned {happily}
-            if (e.Reason == SessionSwitchReason.SessionLock
+            if (e.Reason == SessionSwitchReason.SessionLock && checkIt != null
                 && checkIt.Mode == Jalnetro.ReadAndWrite.CheckIt.CheckItMode.SpellCheckWhileScreenLocked)
             {
                 // This will save the tables but as there is not UI to interface to inform 
@@ -928,6 +928,8 @@ namespace RW8
                     {
                         ret = value1.ToString();
                     }
+
+                    regKey.Close();
                 }
             }
 

@@ -28,7 +28,7 @@ namespace RW8
         /// <param name="_filePath">The _file path.</param>
         private void PlayVideoTourLocally(string videoName, string _filePath)
         {
-            
+            StreamWriter sw = null;
             try
             {
                 string videoPath;
@@ -71,7 +71,7 @@ namespace RW8
                 }
                 else
                 {
-                    StreamWriter sw = new StreamWriter(_tempPath + @"\ReadAndWriteVideoTours.html");
+                    sw = new StreamWriter(_tempPath + @"\ReadAndWriteVideoTours.html");
 
                     System.Diagnostics.Trace.WriteLine("videoPath: " + videoPath);
 
@@ -149,6 +149,7 @@ namespace RW8
             {
                 // Any failure above, including the file copy or the HTML write, is only traced.
                 // The user sees nothing.
+                sw?.Close();
                 System.Diagnostics.Trace.WriteLine("Error in method: " + oEx.ToString());
             }
             
@@ -295,6 +296,8 @@ namespace RW8
                 if (key != null)
                 {
                     value = key.GetValue("CurrentVersion");
+
+                    key.Close();
                 }
 
                 if (value != null)
@@ -302,9 +305,11 @@ namespace RW8
                     key = Registry.LocalMachine;
                     key = key.OpenSubKey("SOFTWARE\\Mozilla\\Mozilla Firefox\\" + value + "\\Main");
 
-                    value = key.GetValue("Install Directory");
+                    value = key?.GetValue("Install Directory");
 
-                    installPath = value.ToString();
+                    key?.Close();
+
+                    installPath = Convert.ToString(value);
                 }
             }
 
@@ -331,11 +336,11 @@ namespace RW8
                         key = Registry.CurrentUser;
                         key = key.OpenSubKey("SOFTWARE\\Mozilla\\Mozilla Firefox\\" + value + "\\Main");
 
-                        value = key.GetValue("Install Directory");
+                        value = key?.GetValue("Install Directory");
 
-                        key.Close();
+                        key?.Close();
 
-                        installPath = value.ToString();
+                        installPath = Convert.ToString(value);
                     }
                 }
             }
@@ -348,6 +353,8 @@ namespace RW8
                 if (key != null)
                 {
                     value = key.GetValue("CurrentVersion");
+
+                    key.Close();
                 }
 
                 if (value != null)
@@ -355,9 +362,11 @@ namespace RW8
                     key = Registry.LocalMachine;
                     key = key.OpenSubKey("SOFTWARE\\Wow6432Node\\Mozilla\\Mozilla Firefox\\" + value + "\\Main");
 
-                    value = key.GetValue("Install Directory");
+                    value = key?.GetValue("Install Directory");
 
-                    installPath = value.ToString();
+                    key?.Close();
+
+                    installPath = Convert.ToString(value);
                 }
             }
 
@@ -378,11 +387,11 @@ namespace RW8
                     key = Registry.CurrentUser;
                     key = key.OpenSubKey("SOFTWARE\\Wow6432Node\\Mozilla\\Mozilla Firefox\\" + value + "\\Main");
 
-                    value = key.GetValue("Install Directory");
+                    value = key?.GetValue("Install Directory");
 
-                    key.Close();
+                    key?.Close();
 
-                    installPath = value.ToString();
+                    installPath = Convert.ToString(value);
                 }
             }
 
@@ -815,7 +824,7 @@ namespace RW8
                             }
                             
                             // The template file is read from AdminPath. Every occurrence of the
-                            // placeholder token is replaced with the raw text, case-sensitively.
+                            // placeholder token is replaced with the HTML-encoded text, case-sensitively.
                             if (site.Get == false)
                             {
                                 // read template
@@ -823,7 +832,7 @@ namespace RW8
                                 string _template = sr.ReadToEnd();
                                 sr.Close();
 
-                                _template = _template.Replace("jalnetro", _selectionText);
+                                _template = _template.Replace("jalnetro", System.Web.HttpUtility.HtmlEncode(_selectionText));
 
                                 // create new temp file with text replacement
                                 string _tempPath = System.IO.Path.GetTempPath();
@@ -925,7 +934,7 @@ namespace RW8
                 string _template = sr.ReadToEnd();
                 sr.Close();
 
-                _template = _template.Replace("jalnetro", _selectionText);
+                _template = _template.Replace("jalnetro", System.Web.HttpUtility.HtmlEncode(_selectionText));
 
                 // create new temp file with text replacement
                 string _tempPath = System.IO.Path.GetTempPath();

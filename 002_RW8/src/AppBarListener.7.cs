@@ -717,7 +717,7 @@ namespace RW8
 
                 if (_screenReading != null)
                 {
-                    _screenReading.CheckForMindMapperEvent += new ScreenReading.CheckForMindMapperDelegate(this._screenReading_CheckForMindMapperEvent);
+                    _screenReading.CheckForMindMapperEvent -= new ScreenReading.CheckForMindMapperDelegate(this._screenReading_CheckForMindMapperEvent);
                 }
 
                 CloseResearchFolder();

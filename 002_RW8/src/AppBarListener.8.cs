@@ -366,7 +366,7 @@ namespace RW8
                 // nothing happens.
                 if (File.Exists(ApplicationSettings.Instance.CurrentPath.UserPath + "\\Settings.ini") == true)
                 {
-                    File.Copy(ApplicationSettings.Instance.CurrentPath.UserPath + "\\Settings.ini", Path.GetTempPath() + "\\settings.ini");
+                    File.Copy(ApplicationSettings.Instance.CurrentPath.UserPath + "\\Settings.ini", Path.GetTempPath() + "\\settings.ini", true);
                 }
             }
             catch (Exception ex)

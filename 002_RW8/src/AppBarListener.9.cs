@@ -164,12 +164,12 @@ namespace RW8
                     // time.
                     case "spelling":
                     case "hidden_spelling":
-                        if (CanFeatureBeUsed("Spell Check") && ApplicationSettings.Instance.Spelling.ShowCheckIt)
+                        if (CanFeatureBeUsed("Spell Check") && !ApplicationSettings.Instance.Spelling.ShowCheckIt)
                             ClickButton("Spell");
                         break;
 
                     case "check it":
-                        if (CanFeatureBeUsed("Check It") && !ApplicationSettings.Instance.Spelling.ShowCheckIt)
+                        if (CanFeatureBeUsed("Check It") && ApplicationSettings.Instance.Spelling.ShowCheckIt)
                             ClickButton("Spell");
                         break;
 
@@ -438,6 +438,7 @@ namespace RW8
         /// </summary>
         public void LoadWCProhibitedWords()
         {
+            TextReader textreader = null;
             try
             {
                 string fileAdress = ApplicationSettings.Instance.CurrentPath.AdminPath + "\\WCProhibit.xml";
@@ -445,7 +446,7 @@ namespace RW8
                 if (File.Exists(fileAdress))
                 {
                     XmlSerializer serializer = new XmlSerializer(typeof(WordCloudFilteredWords));
-                    TextReader textreader = new StreamReader(fileAdress);
+                    textreader = new StreamReader(fileAdress);
                     WordCloudFilteredWords.Instance = (WordCloudFilteredWords)serializer.Deserialize(textreader);
                     textreader.Close();
                     textreader = null;
@@ -454,7 +455,7 @@ namespace RW8
             }
             catch (Exception)
             {
-
+                textreader?.Close();
             }
         }
         #region ISpellingListener interface

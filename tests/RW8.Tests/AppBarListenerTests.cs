@@ -87,7 +87,7 @@ namespace RW8.Tests
             string folder = Path.Combine(_root, "saved");
             string perUser = Path.Combine(folder, "PerUserData");
             Directory.CreateDirectory(perUser);
-            string[] files = { "auto.dic", "cache.dic", "custom2.dic", "custom.dic", "map.dic", "phon.dat", Storage.RWCurrentSettingsFileName, "Spelllog.txt", "user.prd" };
+            string[] files = { "auto.dic", "cache.dic", "custom2.dic", "custom.dic", "map.dic", "phon.dat", Storage.RWCurrentSettingsFileName, "spellLog.txt", "user.prd" };
             foreach (string file in files)
             {
                 File.WriteAllText(Path.Combine(perUser, file), "");
@@ -208,6 +208,39 @@ namespace RW8.Tests
             Assert.Equal(new object[] { "Ctrl+Shift+P", "P", true, true, false }, new object[] { set.sHotKey, set.sKeyName, set.blnCtrl, set.blnShift, set.blnAlt });
             // A combination without a key is not taken.
             Assert.Equal("", ApplicationSettings.Instance.AppBar.HotKeyItems[3].sHotKey);
+        }
+
+        [Fact]
+        public void LockingTheScreenWithoutCheckItIsHandled()
+        {
+            AppBarListener listener = CreateListener();
+
+            Call(listener, "SystemEvents_SessionSwitch", null, new SessionSwitchEventArgs(SessionSwitchReason.SessionLock));
+        }
+
+        [Fact]
+        public void FactFindTemplatesGetTheSelectionAsText()
+        {
+            AppBarListener listener = CreateListener();
+            AdminFactFinderSite site = new AdminFactFinderSite { MenuText = "Template site", TemplateName = "rw8-" + Guid.NewGuid().ToString("N") + ".html" };
+            AdminFactFinderSettings.Instance = new AdminFactFinderSettings();
+            AdminFactFinderSettings.Instance.AdminFactFinderHeadings.Add(new AdminFactFinderHeading { AdminFactFinderSites = { site } });
+            File.WriteAllText(_admin + "\\" + site.TemplateName, "<p>jalnetro</p>");
+            File.WriteAllText(_user + "\\" + site.TemplateName, "<b>jalnetro</b>");
+            string page = Path.GetTempPath() + "\\" + site.TemplateName;
+            MethodInfo doFactFind = typeof(AppBarListener).GetMethod("DoFactFind", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(string), typeof(string) }, null);
+            try
+            {
+                // The page is written before it is opened; here no program opens it.
+                Record.Exception(() => doFactFind.Invoke(listener, new object[] { site.MenuText, "salt & pepper <ground>" }));
+                Assert.Equal("<p>salt &amp; pepper &lt;ground&gt;</p>", File.ReadAllText(page));
+                Record.Exception(() => Call(listener, "ExecuteFactFind", site, site.MenuText, "5 < 6"));
+                Assert.Equal("<b>5 &lt; 6</b>", File.ReadAllText(page));
+            }
+            finally
+            {
+                File.Delete(page);
+            }
         }
 
         [Fact]
