@@ -374,7 +374,7 @@ namespace RW8
 									for (int i = 0; i <= arStrDefaultFeaturesFound.Count; i++)
 									{
 										string strTemp = arStrDefaultFeaturesFound[i].ToString();
-										if (strTemp.IndexOf(strChkBuildButton) != -1)
+										if (strTemp.StartsWith(strChkBuildButton + ":", StringComparison.Ordinal))
 										{
 											// we've found the point in the array where we have the strChk and the number to change a button to
 											int iButtonPos = int.Parse(strTemp.Split(':')[1]);
@@ -410,12 +410,12 @@ namespace RW8
 								ChangeAppBar("Use Fun IconSet", false, this);
 								break;
 							case "clear style":
-								_settings.AppBar.ToolbarIconSet = "Clear Style";
+								_settings.AppBar.ToolbarIconSet = "Clear";
 								_settings.AppBar.optToolbarBackColour = "Blue";
 								ChangeAppBar("Use Clear Style IconSet", false, this);
 								break;
 							case "clear style color":
-								_settings.AppBar.ToolbarIconSet = "Clear Style Color";
+								_settings.AppBar.ToolbarIconSet = "Colour";
 								_settings.AppBar.optToolbarBackColour = "Blue";
 								ChangeAppBar("Use Clear Style Color IconSet", false, this);
 								break;

@@ -89,9 +89,11 @@ namespace RW8
                             _homophones.LocationType = global::RW8.Homophones.Homophones.LocalType.Ntl;
                             break;
                         case Locale.en_GB:
+                        case Locale.UK:
                             _homophones.LocationType = global::RW8.Homophones.Homophones.LocalType.Gbr;
                             break;
                         case Locale.MI:
+                        case Locale.Australia:
                             _homophones.LocationType = global::RW8.Homophones.Homophones.LocalType.Au;
                             break;
                         // Any locale not listed, including en_US, falls back to the Ntl data set.

@@ -486,7 +486,7 @@ namespace RW8
                                     pdffile = strFile;
                                 }
                             }
-                            RegistryKey myPDFKey = Registry.ClassesRoot;
+                            RegistryKey myPDFKey = Registry.ClassesRoot.OpenSubKey(".pdf");
                             try
                             {
                                 if ((blnFormat == true))
@@ -879,7 +879,7 @@ namespace RW8
                                 if (hWnd != IntPtr.Zero)
                                 {
                                     getMenuId = GetWindowLong(hWnd, GWL_STYLE);
-                                    getMenuId -= nStyle;
+                                    getMenuId &= ~nStyle;
                                     SetWindowLong(hWnd, GWL_STYLE, getMenuId);
                                     // Changing GWL_STYLE alone does not redraw the frame.
                                     // SWP_FRAMECHANGED with NOSIZE, NOMOVE and NOZORDER makes
@@ -1533,7 +1533,7 @@ namespace RW8
                         {
                             blnPredictionFirstLoad = false;
                             SystemParametersInfo(71, 1, IntPtr.Zero, 3);
-                            PostMessage((IntPtr)HWND_BROADCAST, 71, 1, (IntPtr)WM_WININICHANGE);
+                            PostMessage((IntPtr)HWND_BROADCAST, WM_WININICHANGE, 71, IntPtr.Zero);
                         }
                         // Any leftover preview word bank is deleted before prediction starts. The
                         // option and download paths below do the same.

@@ -227,9 +227,8 @@ namespace RW8
         {
             if (m_propertyControllerWrapper != null)
             {
-                // This removes OnWebHoverStateChanged from LocalWebHoverStateChanged, but the
-                // handler added there was m_propertyControllerWrapper_LocalWebHoverStateChanged.
-                m_propertyControllerWrapper.LocalWebHoverStateChanged -= new WebHoverStateChangedDelegate(m_propertyControllerWrapper.OnWebHoverStateChanged);
+                // Each handler is removed from the event it was added to.
+                m_propertyControllerWrapper.LocalWebHoverStateChanged -= new WebHoverStateChangedDelegate(m_propertyControllerWrapper_LocalWebHoverStateChanged);
                 PropertyController.Instance.WebHoverStateChanged -= new WebHoverStateChangedDelegate(m_propertyControllerWrapper.OnWebHoverStateChanged);
                 m_propertyControllerWrapper = null;
             }
@@ -590,11 +589,9 @@ namespace RW8
                                 for (int idx = 0; idx <= y.Count; idx++)
                                 {
                                     string nv = y[idx].ToString();
-                                    // This is a substring match, so a shorter name can match a
-                                    // longer entry first. For example, "summary" is found inside
-                                    // any entry containing that text, and whichever entry comes
-                                    // first wins.
-                                    if (nv.IndexOf(s) != -1)
+                                    // The whole name before the colon must match, so "dictionary"
+                                    // does not take the "picture dictionary" entry.
+                                    if (nv.StartsWith(s + ":", StringComparison.Ordinal))
                                     {
                                         // Entries in y have the form "name:index", for example
                                         // "spelling:3", and the number after the colon is the
@@ -628,8 +625,10 @@ namespace RW8
             if (!_predictionProcessRunning && command != "DISPOSE")
             {
                 // CreatePredictionProcess starts the child on a worker thread and is not awaited.
-                // _predictionProcessRunning is the only sign that startup has finished.
-                CreatePredictionProcess();
+                // _predictionProcessRunning is the only sign that startup has finished. A child
+                // still starting for an earlier send is waited for, not started again.
+                if (_predictionComponentProcess == null)
+                    CreatePredictionProcess();
 
                 // Polls up to 100 times at 50 ms each, so the wait for the child to start is about
                 // 5 seconds at most.
@@ -639,13 +638,20 @@ namespace RW8
                     await Task.Delay(50); // small delay to avoid busy-waiting
                 }
 
-                // If the child has not reported running by now, it is killed and the reference
-                // cleared. The caller then sees a null process and drops its message.
+                // If the child has not reported running by now, it is killed; its worker clears
+                // the reference when it ends. The caller then sees no running process and drops
+                // its message.
                 if (!_predictionProcessRunning)
                 {
                     Trace.WriteLine("InitialisePredictionProcess : _predictionProcessRunning = false ");
-                    _predictionComponentProcess?.Kill();
-                    _predictionComponentProcess = null;
+                    try
+                    {
+                        _predictionComponentProcess?.Kill();
+                    }
+                    catch (InvalidOperationException)
+                    {
+                        // A child not started yet, or already exited, cannot be killed.
+                    }
                     return;
                 }
 
@@ -720,7 +726,9 @@ namespace RW8
         private async Task CreatePredictionProcess()
         {
             // The child is run and waited on inside Task.Run, so WaitForExit blocks a pool thread
-            // and not the caller. The returned task finishes before the child has even started.
+            // and not the caller. The returned task finishes before the child has even started,
+            // but the process object is set at once, so a second send does not start another.
+            _predictionComponentProcess = new Process();
             Task.Run(() =>
             {
                 try
@@ -738,7 +746,6 @@ namespace RW8
                         StandardOutputEncoding = Encoding.UTF8
                     };
 
-                    _predictionComponentProcess = new Process();
                     _predictionComponentProcess.OutputDataReceived += PredictionProcess_OutputDataReceived;
                     _predictionComponentProcess.ErrorDataReceived += PredictionProcess_ErrorDataReceived;
                     _predictionComponentProcess.StartInfo = startInfo;
@@ -858,9 +865,17 @@ namespace RW8
                 {
                     Trace.WriteLine("Error sending message: " + ex.Message);
                 });
-                // A failed write marks the process as not running, so the next send tries to start
-                // a new child. The old process object is not killed here.
+                // A failed write marks the process as not running and kills the child; its worker
+                // then clears the reference, so a later send starts a new child.
                 _predictionProcessRunning = false;
+                try
+                {
+                    _predictionComponentProcess?.Kill();
+                }
+                catch (InvalidOperationException)
+                {
+                    // The child has already exited.
+                }
             }
         }
 

@@ -307,5 +307,30 @@ namespace RW8.Tests
 
             Assert.False(application.Listener.UserInteractionAllowed());
         }
+
+        // Homophones and the listener's other fixes (issue 18, AppBarListener.cs to .4.cs).
+
+        [Fact]
+        public void HomophonesLoadTheDataSetOfTheLicenceLocale()
+        {
+            string localeFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Locale");
+            try
+            {
+                foreach (var expected in new[] { Tuple.Create("Australia", RW8.Homophones.Homophones.LocalType.Au), Tuple.Create("UK", RW8.Homophones.Homophones.LocalType.Gbr) })
+                {
+                    Directory.CreateDirectory(Path.Combine(localeFolder, expected.Item1));
+                    CreateListener().InitialiseHomophones();
+                    Assert.Equal(expected.Item2, RW8.Homophones.Homophones.Instance.LocationType);
+                    Directory.Delete(localeFolder, true);
+                }
+            }
+            finally
+            {
+                if (Directory.Exists(localeFolder))
+                {
+                    Directory.Delete(localeFolder, true);
+                }
+            }
+        }
     }
 }
