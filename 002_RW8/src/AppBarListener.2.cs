@@ -72,6 +72,7 @@ namespace RW8
                         // Passing false means a value that is already absent raises no exception.
                         runKey.DeleteValue("Read&Write", false);
                     } 
+                    runKey.Close();
                 }
                 else
                     if (File.Exists(string.Concat(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), @"\Jalnetro\ReadAndWrite\nolaunch.dat")))

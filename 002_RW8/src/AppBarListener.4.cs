@@ -125,7 +125,7 @@ namespace RW8
                         // The spelling server processes are killed on every click of these tags,
                         // before either the CheckIt path or the Spell path runs.
                         Jalnetro.ReadAndWrite.CheckIt.CheckIt.KillSpellingServerProcesses();
-                        if (!ApplicationSettings.Instance.Spelling.ShowCheckIt) {
+                        if (ApplicationSettings.Instance.Spelling.ShowCheckIt) {
                             // CheckIt is refused while prediction is open, and the user is told to
                             // switch a feature off.
                             if (_hClass.PredictionOpen) {

@@ -273,15 +273,15 @@ namespace RW8.Tests
         public void RunAtSignInWritesAndRemovesTheRunValue()
         {
             AppBarListener listener = CreateListener();
-            RegistryKey run = Registry.CurrentUser.CreateSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run");
+            Registry.CurrentUser.CreateSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run").Close();
 
             ApplicationSettings.Instance.AppBar.RunOnStartUp = true;
             Call(listener, "LaunchOnStartUp");
-            Assert.Equal(System.Windows.Forms.Application.ExecutablePath, run.GetValue("Read&Write"));
+            Assert.Equal(System.Windows.Forms.Application.ExecutablePath, Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run").GetValue("Read&Write"));
 
             ApplicationSettings.Instance.AppBar.RunOnStartUp = false;
             Call(listener, "LaunchOnStartUp");
-            Assert.Null(run.GetValue("Read&Write"));
+            Assert.Null(Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run").GetValue("Read&Write"));
         }
 
         [Fact]
@@ -307,8 +307,6 @@ namespace RW8.Tests
 
             Assert.False(application.Listener.UserInteractionAllowed());
         }
-
-        // Homophones and the listener's other fixes (issue 18, AppBarListener.cs to .4.cs).
 
         [Fact]
         public void HomophonesLoadTheDataSetOfTheLicenceLocale()
