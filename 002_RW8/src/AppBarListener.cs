@@ -644,14 +644,7 @@ namespace RW8
                 if (!_predictionProcessRunning)
                 {
                     Trace.WriteLine("InitialisePredictionProcess : _predictionProcessRunning = false ");
-                    try
-                    {
-                        _predictionComponentProcess?.Kill();
-                    }
-                    catch (InvalidOperationException)
-                    {
-                        // A child not started yet, or already exited, cannot be killed.
-                    }
+                    KillPredictionProcess();
                     return;
                 }
 
@@ -868,14 +861,22 @@ namespace RW8
                 // A failed write marks the process as not running and kills the child; its worker
                 // then clears the reference, so a later send starts a new child.
                 _predictionProcessRunning = false;
-                try
-                {
-                    _predictionComponentProcess?.Kill();
-                }
-                catch (InvalidOperationException)
-                {
-                    // The child has already exited.
-                }
+                KillPredictionProcess();
+            }
+        }
+
+        /// <summary>
+        /// Kills the prediction child, if any. Its worker clears the reference when it ends.
+        /// </summary>
+        private void KillPredictionProcess()
+        {
+            try
+            {
+                _predictionComponentProcess?.Kill();
+            }
+            catch (InvalidOperationException)
+            {
+                // A child not started yet, or already exited, cannot be killed.
             }
         }
 

@@ -167,14 +167,7 @@ namespace OCRScanning
                 throw new InvalidOperationException("Call EnsureInitializedAsync before enumerating scanners.");
             }
 
-            IScanService service;
-            lock (_serviceGate)
-            {
-                // Read with the initialized flag under one lock, so a Cancel or release since the
-                // check above gives null instead of a fresh, never-initialized service.
-                service = _initialized ? _scanService : null;
-            }
-
+            IScanService service = ReadInitializedService();
             if (service == null)
             {
                 throw new InvalidOperationException("Scanning engine is not available.");
@@ -221,12 +214,7 @@ namespace OCRScanning
                 throw new InvalidOperationException("Call EnsureInitializedAsync before acquiring from scanner.");
             }
 
-            IScanService service;
-            lock (_serviceGate)
-            {
-                service = _initialized ? _scanService : null;
-            }
-
+            IScanService service = ReadInitializedService();
             if (service == null)
             {
                 return OcrAcquireResult.Failed("Scanning engine is not available.", null);
@@ -299,12 +287,7 @@ namespace OCRScanning
                 return 0;
             }
 
-            IScanService service;
-            lock (_serviceGate)
-            {
-                service = _initialized ? _scanService : null;
-            }
-
+            IScanService service = ReadInitializedService();
             if (service == null)
             {
                 return 0;
@@ -397,6 +380,18 @@ namespace OCRScanning
             lock (_serviceGate)
             {
                 return _serviceGeneration;
+            }
+        }
+
+        /// <summary>
+        /// The service, read with the initialized flag under one lock, so a Cancel or release since
+        /// the caller's check gives null instead of a fresh, never-initialized service.
+        /// </summary>
+        private IScanService ReadInitializedService()
+        {
+            lock (_serviceGate)
+            {
+                return _initialized ? _scanService : null;
             }
         }
 

@@ -273,15 +273,16 @@ namespace RW8.Tests
         public void RunAtSignInWritesAndRemovesTheRunValue()
         {
             AppBarListener listener = CreateListener();
-            Registry.CurrentUser.CreateSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run").Close();
+            const string runPath = "SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run";
+            Registry.CurrentUser.CreateSubKey(runPath).Close();
 
             ApplicationSettings.Instance.AppBar.RunOnStartUp = true;
             Call(listener, "LaunchOnStartUp");
-            Assert.Equal(System.Windows.Forms.Application.ExecutablePath, Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run").GetValue("Read&Write"));
+            Assert.Equal(System.Windows.Forms.Application.ExecutablePath, Registry.CurrentUser.OpenSubKey(runPath).GetValue("Read&Write"));
 
             ApplicationSettings.Instance.AppBar.RunOnStartUp = false;
             Call(listener, "LaunchOnStartUp");
-            Assert.Null(Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run").GetValue("Read&Write"));
+            Assert.Null(Registry.CurrentUser.OpenSubKey(runPath).GetValue("Read&Write"));
         }
 
         [Fact]
