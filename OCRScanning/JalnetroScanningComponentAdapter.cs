@@ -365,7 +365,7 @@ namespace OCRScanning
 
             try
             {
-                ((IDisposable)service).Dispose();
+                service.Dispose();
             }
             catch (Exception e)
             {
