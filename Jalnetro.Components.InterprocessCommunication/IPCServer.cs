@@ -112,19 +112,19 @@ namespace Jalnetro.Components.InterprocessCommunication
                                     // plain text.
                                     if (IsValidIPCMessageJson(line))
                                     {
-                                        var ipcMessages = JSONHelper.DeserializeObject<IPCMessage>(line);
+                                        var receivedMessage = JSONHelper.DeserializeObject<IPCMessage>(line);
                                         // With upper-casing on, "ping" and "PING" reach handlers
                                         // as the same type.
-                                        ipcMessages.MessageType = _useToUpperCase ? ipcMessages.MessageType.ToUpper() : ipcMessages.MessageType;
-                                        messageType = ipcMessages.MessageType;
-                                        args = FireMessageReceivedEvent(ipcMessages);
+                                        receivedMessage.MessageType = _useToUpperCase ? receivedMessage.MessageType.ToUpper() : receivedMessage.MessageType;
+                                        messageType = receivedMessage.MessageType;
+                                        args = FireMessageReceivedEvent(receivedMessage);
                                     }
                                     else
                                     {
                                         // For plain text the whole line serves as both the type
                                         // and the body, for example "speak" becomes type "SPEAK"
                                         // with message "speak".
-                                        messageType = _useToUpperCase ? line.ToUpper() : line; ;
+                                        messageType = _useToUpperCase ? line.ToUpper() : line;
                                         var ipcMessage = new IPCMessage(messageType, line);
                                         args = FireMessageReceivedEvent(ipcMessage);
                                     }
