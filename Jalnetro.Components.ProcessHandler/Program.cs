@@ -20,7 +20,7 @@ namespace Jalnetro.Components.ProcessHandler.DemoProcess
         {
             try
             {
-                _logger = new global::ProcessLogger();
+                _logger = new ProcessLogger();
 
                 _logger.Debug("External process started");
                 int parentPid = 0;
