@@ -173,10 +173,10 @@ namespace ScreenShotOCRUtils
                         // Quit is reached through _Application because Application exposes both a
                         // Quit method and a Quit event. The arguments mean don't save, original
                         // format, no routing.
-                        object dnsc = Word.WdSaveOptions.wdDoNotSaveChanges;
-                        object effc = Word.WdOriginalFormat.wdWordDocument;
-                        object oErrOb = false;
-                        ((Word._Application)word).Quit(ref dnsc, ref effc, ref oErrOb);
+                        object saveChanges = Word.WdSaveOptions.wdDoNotSaveChanges;
+                        object originalFormat = Word.WdOriginalFormat.wdWordDocument;
+                        object routeDocument = false;
+                        ((Word._Application)word).Quit(ref saveChanges, ref originalFormat, ref routeDocument);
                     }
                 }
                 catch { }
