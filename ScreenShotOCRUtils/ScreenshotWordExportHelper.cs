@@ -199,7 +199,7 @@ namespace ScreenShotOCRUtils
             Word.Document target = null;
 
             object missing = Type.Missing;
-            object blackBox = false;
+            object readOnlyBox = false;
             object falseBox = false;
             object fileName = rtfPath;
 
@@ -261,7 +261,7 @@ namespace ScreenShotOCRUtils
                     // Open the rtf hidden, as source.
                     source = oWord.Documents.Open(
                         ref fileName,
-                        ref missing, ref blackBox, 
+                        ref missing, ref readOnlyBox, 
                         ref missing, ref missing, ref missing,
                         ref missing, ref missing, ref missing, ref missing, ref missing,
                         ref falseBox);
