@@ -242,18 +242,18 @@ namespace ScreenShotOCRUtils
 
                     // Request the native object model (OBJID_NATIVEOM) through IID_IDispatch.
                     Guid ipguid = new Guid("{00020400-0000-0000-C000-000000000046}");
-                    Word.Window ie = null;
+                    Word.Window wordWindow = null;
                     int hRes = AccessibleObjectFromWindow(hwndChild,
                                                               0xFFFFFFF0, 
                                                             ipguid.ToByteArray(), 
-                                                            ref ie);
+                                                            ref wordWindow);
                     // A negative HRESULT or a null window means this pane exposed no Word object
                     // model.
-                    if (hRes < 0 || ie == null)
+                    if (hRes < 0 || wordWindow == null)
                     {
                         continue;
                     }
-                    Word.Application oWord = ie.Application;
+                    Word.Application oWord = wordWindow.Application;
 
                     // The target is taken before the RTF is opened, so it is the user's document
                     // and not the source.
