@@ -173,10 +173,10 @@ namespace ScreenShotOCRUtils
                         // Quit is reached through _Application because Application exposes both a
                         // Quit method and a Quit event. The arguments mean don't save, original
                         // format, no routing.
-                        object dnsc = Word.WdSaveOptions.wdDoNotSaveChanges;
-                        object effc = Word.WdOriginalFormat.wdWordDocument;
-                        object oErrOb = false;
-                        ((Word._Application)word).Quit(ref dnsc, ref effc, ref oErrOb);
+                        object saveChanges = Word.WdSaveOptions.wdDoNotSaveChanges;
+                        object originalFormat = Word.WdOriginalFormat.wdWordDocument;
+                        object routeDocument = false;
+                        ((Word._Application)word).Quit(ref saveChanges, ref originalFormat, ref routeDocument);
                     }
                 }
                 catch { }
@@ -199,7 +199,7 @@ namespace ScreenShotOCRUtils
             Word.Document target = null;
 
             object missing = Type.Missing;
-            object blackBox = false;
+            object readOnlyBox = false;
             object falseBox = false;
             object fileName = rtfPath;
 
@@ -242,18 +242,18 @@ namespace ScreenShotOCRUtils
 
                     // Request the native object model (OBJID_NATIVEOM) through IID_IDispatch.
                     Guid ipguid = new Guid("{00020400-0000-0000-C000-000000000046}");
-                    Word.Window ie = null;
+                    Word.Window wordWindow = null;
                     int hRes = AccessibleObjectFromWindow(hwndChild,
                                                               0xFFFFFFF0, 
                                                             ipguid.ToByteArray(), 
-                                                            ref ie);
+                                                            ref wordWindow);
                     // A negative HRESULT or a null window means this pane exposed no Word object
                     // model.
-                    if (hRes < 0 || ie == null)
+                    if (hRes < 0 || wordWindow == null)
                     {
                         continue;
                     }
-                    Word.Application oWord = ie.Application;
+                    Word.Application oWord = wordWindow.Application;
 
                     // The target is taken before the RTF is opened, so it is the user's document
                     // and not the source.
@@ -261,7 +261,7 @@ namespace ScreenShotOCRUtils
                     // Open the rtf hidden, as source.
                     source = oWord.Documents.Open(
                         ref fileName,
-                        ref missing, ref blackBox, 
+                        ref missing, ref readOnlyBox, 
                         ref missing, ref missing, ref missing,
                         ref missing, ref missing, ref missing, ref missing, ref missing,
                         ref falseBox);
