@@ -10,16 +10,15 @@ namespace Jalnetro.AppBar.Wpf.Settings.Windows
     {
 
         /// <summary>
-        /// Registered as "SelectedTheme", so bindings and styles must use that name, not the field
-        /// name.
+        /// Registered as "SelectedTheme", the name bindings and styles use.
         /// </summary>
-        public static readonly DependencyProperty SelectedColorProperty =
+        public static readonly DependencyProperty SelectedThemeProperty =
         DependencyProperty.Register("SelectedTheme", typeof(string), typeof(ToolbarTheme));
 
         public string SelectedTheme
         {
-            get { return (string)this.GetValue(SelectedColorProperty); }
-            set { this.SetValue(SelectedColorProperty, value); }
+            get { return (string)this.GetValue(SelectedThemeProperty); }
+            set { this.SetValue(SelectedThemeProperty, value); }
         }
         public ToolbarTheme()
         {
