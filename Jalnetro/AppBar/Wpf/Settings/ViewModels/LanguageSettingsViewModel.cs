@@ -104,8 +104,7 @@ namespace Jalnetro.AppBar.Wpf.Settings.ViewModels
             {
                 // A new wrapper is built on every read, so bindings should compare by name and not
                 // by reference.
-                CultureInfoExtended cultureInfoEx = new CultureInfoExtended(languageSettings.Language);
-                return cultureInfoEx;
+                return new CultureInfoExtended(languageSettings.Language);
             }
             set
             {

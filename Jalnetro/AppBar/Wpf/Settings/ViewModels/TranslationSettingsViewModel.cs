@@ -32,14 +32,12 @@ namespace Jalnetro.AppBar.Wpf.Settings.ViewModels
 			_allToLanguages = GetLanguageList(ToFilePath);
 			// SingleOrDefault throws if the file lists the same ShortCode twice, and yields null
 			// when the saved code is not in the list, so the picker starts empty.
-			var ToLanguage = _allToLanguages.SingleOrDefault(m => m.ShortCode == transSettings.ToLanguage);
-			_ToLanguage = ToLanguage;
+			_ToLanguage = _allToLanguages.SingleOrDefault(m => m.ShortCode == transSettings.ToLanguage);
 			// From Language
 			_allFromLanguages= GetLanguageList(FromFilePath);
 			// Same rule as the To list: a duplicate ShortCode throws here, an unknown saved code
 			// leaves FromLanguage null.
-			var FromLanguage = _allFromLanguages.SingleOrDefault(m => m.ShortCode == transSettings.FromLanguage);
-			_FromLanguage = FromLanguage;
+			_FromLanguage = _allFromLanguages.SingleOrDefault(m => m.ShortCode == transSettings.FromLanguage);
 		}
 
 		#region Settings Properties
