@@ -123,7 +123,7 @@ namespace Jalnetro.AppBar.Wpf.Settings.ViewModels
 		private List<TranslatorLanguage> GetLanguageList(String XMLFilePath)
 		{
 			//load TranslatorLanguages from XML file
-			TranslatorLanguage user;
+			TranslatorLanguage language;
 			List<TranslatorLanguage> _allLanguages = new List<TranslatorLanguage>();
 			try
 			{
@@ -141,11 +141,11 @@ namespace Jalnetro.AppBar.Wpf.Settings.ViewModels
 					//Loop over the languages in the XML file and populate languages for TranslatorLanguages class
 					foreach (AdminTranslationLanguage Lang in AdminTranslationLanguages.Instance.TranslationLanguages)
 					{
-						user = new TranslatorLanguage();
-						user.ShortCode = Lang.ShortCode;
-						user.Description = Lang.Description;
-						_allLanguages.Add(user);
-						user = null;
+						language = new TranslatorLanguage();
+						language.ShortCode = Lang.ShortCode;
+						language.Description = Lang.Description;
+						_allLanguages.Add(language);
+						language = null;
 					}
 					GC.Collect();
 				}
