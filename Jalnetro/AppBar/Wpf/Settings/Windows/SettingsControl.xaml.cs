@@ -527,7 +527,7 @@ namespace Jalnetro.AppBar.Wpf.Settings.Windows
                     {
                         AdminSettingsViewModel vm = new AdminSettingsViewModel(NetworkApplicationSettings.Instance.Mode, FeatureChangeNotifier.Instance);
                         SharedUserItem item = new SharedUserItem();
-                        item.Name = "Administrator";
+                        item.Name = AdminPasswordViewModel.AdministratorName;
                         item.Password = apvm.Password;
                         vm.AddUser(item);
                         return true;
