@@ -21,7 +21,7 @@ namespace Jalnetro.ReadAndWrite.UI.Notifications
 
         public NotificationSender()
         {
-            this.notificationsExePath = this.notificationsExePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Notifications", "ReadAndWrite Notifications.exe");
+            this.notificationsExePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Notifications", "ReadAndWrite Notifications.exe");
         }
 
         internal void ShowNotification(string message, string buttonText, string link)
