@@ -22,15 +22,15 @@ namespace Jalnetro.ReadAndWrite.UI.Settings.CultureExtension
         {
             get
             {
-                string j = base.NativeName;
+                string nativeName = base.NativeName;
 
                 // A null or empty native name is returned unchanged.
-                if (String.IsNullOrEmpty(j))
+                if (String.IsNullOrEmpty(nativeName))
                 {
                     return base.NativeName;
                 }
 
-                char[] letters = j.ToCharArray();
+                char[] letters = nativeName.ToCharArray();
 
                 letters[0] = Char.ToUpper(letters[0]);
 
