@@ -713,15 +713,15 @@ namespace Jalnetro.AppBar.Wpf
 				if (!settingsWindow.AdminSettingsEnabled()) return;
 			}
 
-            var vm1 = (RWAppBarViewModel) DataContext;
+            var vm = (RWAppBarViewModel) DataContext;
             // Signed-in or group-licence users always reach About; sign-in is prompted as well
             // when no licence file exists. Otherwise only reseller licences reach About.
-            if (vm1.AccountDataContext.IsSignedIn ||
+            if (vm.AccountDataContext.IsSignedIn ||
                 ApplicationSettings.Instance.IsGroupLicence)
 			{
 				if (!Activation.LicenceFileExists())
 				{
-					vm1.TriggerSign();
+					vm.TriggerSign();
 				}
 				OpenSettingsWindow("About");
 			}
@@ -735,7 +735,7 @@ namespace Jalnetro.AppBar.Wpf
                 }
                 else
 				{
-                    vm1.TriggerSign();
+                    vm.TriggerSign();
 				}
 			}
 		}
