@@ -895,7 +895,7 @@ namespace Jalnetro.AppBar.Wpf
 			HideToolbarButton.RenderTransform = new RotateTransform(-90);
 			DockPanel.SetDock(windowIcon2, Dock.Top);
 			// Persisted layout code. Left 0, Top 1, Right 2, Bottom 3, floating 5.
-			ApplicationSettings.Instance.AppBar.DockType = 0;
+			ApplicationSettings.Instance.AppBar.DockType = (int)AppBarEdges.Left;
 		}
 
 		public void DockedRight()
@@ -937,7 +937,7 @@ namespace Jalnetro.AppBar.Wpf
 			HideToolbarButton.RenderTransformOrigin = new System.Windows.Point(0.5, 0.5);
 			HideToolbarButton.RenderTransform = new RotateTransform(90);
 			DockPanel.SetDock(windowIcon2, Dock.Top);
-			ApplicationSettings.Instance.AppBar.DockType = 2;
+			ApplicationSettings.Instance.AppBar.DockType = (int)AppBarEdges.Right;
 		}
 
 		public void DockedTop()
@@ -978,7 +978,7 @@ namespace Jalnetro.AppBar.Wpf
 			HideToolbarButton.RenderTransformOrigin = new System.Windows.Point(0.5, 0.5);
 			HideToolbarButton.RenderTransform = new RotateTransform(0);
 			DockPanel.SetDock(windowIcon2, Dock.Left);
-			ApplicationSettings.Instance.AppBar.DockType = 1;
+			ApplicationSettings.Instance.AppBar.DockType = (int)AppBarEdges.Top;
 		}
 
 		public void DockedBottom()
@@ -1018,7 +1018,7 @@ namespace Jalnetro.AppBar.Wpf
 			HideToolbarButton.RenderTransformOrigin = new System.Windows.Point(0.5, 0.5);
 			HideToolbarButton.RenderTransform = new RotateTransform(180);
 			DockPanel.SetDock(windowIcon2, Dock.Left);
-			ApplicationSettings.Instance.AppBar.DockType = 3;
+			ApplicationSettings.Instance.AppBar.DockType = (int)AppBarEdges.Bottom;
 		}
 
         public void DockedNone()
@@ -1060,7 +1060,7 @@ namespace Jalnetro.AppBar.Wpf
 			DiscoverabilityTab.Visibility = Visibility.Hidden;
 			HideToolbarButton.Visibility = Visibility.Collapsed;
 			DockPanel.SetDock(windowIcon2, Dock.Left);
-			ApplicationSettings.Instance.AppBar.DockType = 5;
+			ApplicationSettings.Instance.AppBar.DockType = (int)AppBarEdges.Float;
 		}
 
 		private bool DisplayAccountButton() {
