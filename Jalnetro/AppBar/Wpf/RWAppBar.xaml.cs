@@ -1037,15 +1037,15 @@ namespace Jalnetro.AppBar.Wpf
 			stkSettings.HorizontalAlignment = HorizontalAlignment.Right;
 			stkSettings.Orientation = Orientation.Horizontal;
 			ShadowBorder.Visibility = Visibility.Visible;
-			// The 8 unit right and bottom margins leave room for the drop shadow cast down and to
-			// the right (direction 315), matching AB_SHADOWDEPTH.
-			ShadowBorder.Margin = new Thickness(0, 0, 8, 8);
+			// The right and bottom margins of AB_SHADOWDEPTH leave room for the drop shadow cast down
+			// and to the right (direction 315).
+			ShadowBorder.Margin = new Thickness(0, 0, AB_SHADOWDEPTH, AB_SHADOWDEPTH);
 			var ds = (System.Windows.Media.Effects.DropShadowEffect)ShadowBorder.Effect;
 			ds.Direction = 315;
 			ShadowBorder.Effect = ds;
-			MainBorder.Margin = new Thickness(0, 0, 8, 8);
+			MainBorder.Margin = new Thickness(0, 0, AB_SHADOWDEPTH, AB_SHADOWDEPTH);
             // The negative top margin pulls the menu up over the shadow gap of the bar above it.
-            OptionsMenuControl.Margin = new Thickness(0, -8, 8, 0);
+            OptionsMenuControl.Margin = new Thickness(0, -AB_SHADOWDEPTH, AB_SHADOWDEPTH, 0);
             OptionsMenuControl.VerticalAlignment = VerticalAlignment.Top;
             OptionsMenuControl.HorizontalAlignment = HorizontalAlignment.Right;
             windowIcon.Visibility = Visibility.Visible;
