@@ -887,7 +887,7 @@ namespace Jalnetro.AppBar.Wpf
 			JigsawTab.RenderTransform = new RotateTransform(-90);
 			CollapseButton.RenderTransformOrigin = new System.Windows.Point(0.5, 0.50);
 			CollapseButton.RenderTransform = new RotateTransform(90);
-			Canvas.SetLeft(DiscoverabilityTabInnerPanel, -5);
+			Canvas.SetLeft(DiscoverabilityTabInnerPanel, -DiscoverabilityTabAnimation.Length);
 			DiscoverabilityTab.HorizontalAlignment = HorizontalAlignment.Left;
 			DiscoverabilityTab.Visibility = Visibility.Hidden;
 			HideToolbarButton.Visibility = Visibility.Visible;
@@ -930,7 +930,7 @@ namespace Jalnetro.AppBar.Wpf
 			CollapseButton.RenderTransform = new RotateTransform(270);
 			// Moves the rotated tab left by its own height, less 5, so it sticks out from the
 			// right-hand bar instead of off the screen.
-			Canvas.SetLeft(DiscoverabilityTabInnerPanel, JigsawTab.Height * -1 + 5);
+			Canvas.SetLeft(DiscoverabilityTabInnerPanel, JigsawTab.Height * -1 + DiscoverabilityTabAnimation.Length);
 			DiscoverabilityTab.HorizontalAlignment = HorizontalAlignment.Right;
 			DiscoverabilityTab.Visibility = Visibility.Hidden;
 			HideToolbarButton.Visibility = Visibility.Visible;
@@ -970,7 +970,7 @@ namespace Jalnetro.AppBar.Wpf
 			JigsawTab.VerticalAlignment = VerticalAlignment.Top;
 			CollapseButton.RenderTransformOrigin = new System.Windows.Point(0.5, 0.50);
 			CollapseButton.RenderTransform = new RotateTransform(0);
-			Canvas.SetTop(DiscoverabilityTabInnerPanel, -5);
+			Canvas.SetTop(DiscoverabilityTabInnerPanel, -DiscoverabilityTabAnimation.Length);
 			DiscoverabilityTab.VerticalAlignment = VerticalAlignment.Top;
 			DiscoverabilityTab.HorizontalAlignment = HorizontalAlignment.Left;
 			DiscoverabilityTab.Visibility = Visibility.Hidden;
@@ -1012,7 +1012,7 @@ namespace Jalnetro.AppBar.Wpf
 			CollapseButton.RenderTransformOrigin = new System.Windows.Point(0.5, 0.50);
 			CollapseButton.RenderTransform = new RotateTransform(180);
 			DiscoverabilityTab.VerticalAlignment = VerticalAlignment.Bottom;
-			Canvas.SetTop(DiscoverabilityTabInnerPanel, 5);
+			Canvas.SetTop(DiscoverabilityTabInnerPanel, DiscoverabilityTabAnimation.Length);
 			DiscoverabilityTab.Visibility = Visibility.Hidden;
 			HideToolbarButton.Visibility = Visibility.Visible;
 			HideToolbarButton.RenderTransformOrigin = new System.Windows.Point(0.5, 0.5);
