@@ -84,7 +84,7 @@ namespace Jalnetro.ReadAndWrite.ResourceDictionaries
             catch(System.IO.IOException)
             {
                 // This would suggest a file for the icon set does not exist
-                iconRes.Source = new Uri($"{Education_Icons_Clear_Xaml}");
+                iconRes.Source = new Uri(Education_Icons_Clear_Xaml);
             }
             Application.Current.Resources.MergedDictionaries.Add(iconRes);
         }
