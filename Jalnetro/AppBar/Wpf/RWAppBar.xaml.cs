@@ -713,15 +713,15 @@ namespace Jalnetro.AppBar.Wpf
 				if (!settingsWindow.AdminSettingsEnabled()) return;
 			}
 
-            var vm1 = (RWAppBarViewModel) DataContext;
+            var vm = (RWAppBarViewModel) DataContext;
             // Signed-in or group-licence users always reach About; sign-in is prompted as well
             // when no licence file exists. Otherwise only reseller licences reach About.
-            if (vm1.AccountDataContext.IsSignedIn ||
+            if (vm.AccountDataContext.IsSignedIn ||
                 ApplicationSettings.Instance.IsGroupLicence)
 			{
 				if (!Activation.LicenceFileExists())
 				{
-					vm1.TriggerSign();
+					vm.TriggerSign();
 				}
 				OpenSettingsWindow("About");
 			}
@@ -735,7 +735,7 @@ namespace Jalnetro.AppBar.Wpf
                 }
                 else
 				{
-                    vm1.TriggerSign();
+                    vm.TriggerSign();
 				}
 			}
 		}
@@ -887,7 +887,7 @@ namespace Jalnetro.AppBar.Wpf
 			JigsawTab.RenderTransform = new RotateTransform(-90);
 			CollapseButton.RenderTransformOrigin = new System.Windows.Point(0.5, 0.50);
 			CollapseButton.RenderTransform = new RotateTransform(90);
-			Canvas.SetLeft(DiscoverabilityTabInnerPanel, -5);
+			Canvas.SetLeft(DiscoverabilityTabInnerPanel, -DiscoverabilityTabAnimation.Length);
 			DiscoverabilityTab.HorizontalAlignment = HorizontalAlignment.Left;
 			DiscoverabilityTab.Visibility = Visibility.Hidden;
 			HideToolbarButton.Visibility = Visibility.Visible;
@@ -895,7 +895,7 @@ namespace Jalnetro.AppBar.Wpf
 			HideToolbarButton.RenderTransform = new RotateTransform(-90);
 			DockPanel.SetDock(windowIcon2, Dock.Top);
 			// Persisted layout code. Left 0, Top 1, Right 2, Bottom 3, floating 5.
-			ApplicationSettings.Instance.AppBar.DockType = 0;
+			ApplicationSettings.Instance.AppBar.DockType = (int)AppBarEdges.Left;
 		}
 
 		public void DockedRight()
@@ -930,14 +930,14 @@ namespace Jalnetro.AppBar.Wpf
 			CollapseButton.RenderTransform = new RotateTransform(270);
 			// Moves the rotated tab left by its own height, less 5, so it sticks out from the
 			// right-hand bar instead of off the screen.
-			Canvas.SetLeft(DiscoverabilityTabInnerPanel, JigsawTab.Height * -1 + 5);
+			Canvas.SetLeft(DiscoverabilityTabInnerPanel, JigsawTab.Height * -1 + DiscoverabilityTabAnimation.Length);
 			DiscoverabilityTab.HorizontalAlignment = HorizontalAlignment.Right;
 			DiscoverabilityTab.Visibility = Visibility.Hidden;
 			HideToolbarButton.Visibility = Visibility.Visible;
 			HideToolbarButton.RenderTransformOrigin = new System.Windows.Point(0.5, 0.5);
 			HideToolbarButton.RenderTransform = new RotateTransform(90);
 			DockPanel.SetDock(windowIcon2, Dock.Top);
-			ApplicationSettings.Instance.AppBar.DockType = 2;
+			ApplicationSettings.Instance.AppBar.DockType = (int)AppBarEdges.Right;
 		}
 
 		public void DockedTop()
@@ -970,7 +970,7 @@ namespace Jalnetro.AppBar.Wpf
 			JigsawTab.VerticalAlignment = VerticalAlignment.Top;
 			CollapseButton.RenderTransformOrigin = new System.Windows.Point(0.5, 0.50);
 			CollapseButton.RenderTransform = new RotateTransform(0);
-			Canvas.SetTop(DiscoverabilityTabInnerPanel, -5);
+			Canvas.SetTop(DiscoverabilityTabInnerPanel, -DiscoverabilityTabAnimation.Length);
 			DiscoverabilityTab.VerticalAlignment = VerticalAlignment.Top;
 			DiscoverabilityTab.HorizontalAlignment = HorizontalAlignment.Left;
 			DiscoverabilityTab.Visibility = Visibility.Hidden;
@@ -978,7 +978,7 @@ namespace Jalnetro.AppBar.Wpf
 			HideToolbarButton.RenderTransformOrigin = new System.Windows.Point(0.5, 0.5);
 			HideToolbarButton.RenderTransform = new RotateTransform(0);
 			DockPanel.SetDock(windowIcon2, Dock.Left);
-			ApplicationSettings.Instance.AppBar.DockType = 1;
+			ApplicationSettings.Instance.AppBar.DockType = (int)AppBarEdges.Top;
 		}
 
 		public void DockedBottom()
@@ -1012,13 +1012,13 @@ namespace Jalnetro.AppBar.Wpf
 			CollapseButton.RenderTransformOrigin = new System.Windows.Point(0.5, 0.50);
 			CollapseButton.RenderTransform = new RotateTransform(180);
 			DiscoverabilityTab.VerticalAlignment = VerticalAlignment.Bottom;
-			Canvas.SetTop(DiscoverabilityTabInnerPanel, 5);
+			Canvas.SetTop(DiscoverabilityTabInnerPanel, DiscoverabilityTabAnimation.Length);
 			DiscoverabilityTab.Visibility = Visibility.Hidden;
 			HideToolbarButton.Visibility = Visibility.Visible;
 			HideToolbarButton.RenderTransformOrigin = new System.Windows.Point(0.5, 0.5);
 			HideToolbarButton.RenderTransform = new RotateTransform(180);
 			DockPanel.SetDock(windowIcon2, Dock.Left);
-			ApplicationSettings.Instance.AppBar.DockType = 3;
+			ApplicationSettings.Instance.AppBar.DockType = (int)AppBarEdges.Bottom;
 		}
 
         public void DockedNone()
@@ -1037,15 +1037,15 @@ namespace Jalnetro.AppBar.Wpf
 			stkSettings.HorizontalAlignment = HorizontalAlignment.Right;
 			stkSettings.Orientation = Orientation.Horizontal;
 			ShadowBorder.Visibility = Visibility.Visible;
-			// The 8 unit right and bottom margins leave room for the drop shadow cast down and to
-			// the right (direction 315), matching AB_SHADOWDEPTH.
-			ShadowBorder.Margin = new Thickness(0, 0, 8, 8);
+			// The right and bottom margins of AB_SHADOWDEPTH leave room for the drop shadow cast down
+			// and to the right (direction 315).
+			ShadowBorder.Margin = new Thickness(0, 0, AB_SHADOWDEPTH, AB_SHADOWDEPTH);
 			var ds = (System.Windows.Media.Effects.DropShadowEffect)ShadowBorder.Effect;
 			ds.Direction = 315;
 			ShadowBorder.Effect = ds;
-			MainBorder.Margin = new Thickness(0, 0, 8, 8);
+			MainBorder.Margin = new Thickness(0, 0, AB_SHADOWDEPTH, AB_SHADOWDEPTH);
             // The negative top margin pulls the menu up over the shadow gap of the bar above it.
-            OptionsMenuControl.Margin = new Thickness(0, -8, 8, 0);
+            OptionsMenuControl.Margin = new Thickness(0, -AB_SHADOWDEPTH, AB_SHADOWDEPTH, 0);
             OptionsMenuControl.VerticalAlignment = VerticalAlignment.Top;
             OptionsMenuControl.HorizontalAlignment = HorizontalAlignment.Right;
             windowIcon.Visibility = Visibility.Visible;
@@ -1060,7 +1060,7 @@ namespace Jalnetro.AppBar.Wpf
 			DiscoverabilityTab.Visibility = Visibility.Hidden;
 			HideToolbarButton.Visibility = Visibility.Collapsed;
 			DockPanel.SetDock(windowIcon2, Dock.Left);
-			ApplicationSettings.Instance.AppBar.DockType = 5;
+			ApplicationSettings.Instance.AppBar.DockType = (int)AppBarEdges.Float;
 		}
 
 		private bool DisplayAccountButton() {
