@@ -2333,7 +2333,7 @@ namespace RW8
                                 {
                                     // Window handles keep only 32 significant bits, even in 64-bit
                                     // processes, so ToInt32 does not lose the handle.
-                                    speechRecognition = new SpeechRecognition.VistaSpeechRecognition(((IntPtr) _appbar.Handle).ToInt32(), _licence.Mobile, _licence.LocaleFromLocaleFolder);
+                                    speechRecognition = new SpeechRecognition.VistaSpeechRecognition(_appbar.Handle.ToInt32(), _licence.Mobile, _licence.LocaleFromLocaleFolder);
                                 }
                                 speechRecognition.OpenSwitchProfile();
                             }
@@ -2355,9 +2355,9 @@ namespace RW8
                             {
                                 if ((speechRecognition == null))
                                 {
-                                    speechRecognition = new SpeechRecognition.VistaSpeechRecognition(((IntPtr) _appbar.Handle).ToInt32(), _licence.Mobile, _licence.LocaleFromLocaleFolder);
+                                    speechRecognition = new SpeechRecognition.VistaSpeechRecognition(_appbar.Handle.ToInt32(), _licence.Mobile, _licence.LocaleFromLocaleFolder);
                                 }
-                                int profileWindowHandle = ((IntPtr) _appbar.Handle).ToInt32();
+                                int profileWindowHandle = _appbar.Handle.ToInt32();
                                 speechRecognition.OpenVoiceTraining(profileWindowHandle);
                             }
                             else
@@ -2378,9 +2378,9 @@ namespace RW8
                             {
                                 if ((speechRecognition == null))
                                 {
-                                    speechRecognition = new SpeechRecognition.VistaSpeechRecognition(((IntPtr) _appbar.Handle).ToInt32(), _licence.Mobile, _licence.LocaleFromLocaleFolder);
+                                    speechRecognition = new SpeechRecognition.VistaSpeechRecognition(_appbar.Handle.ToInt32(), _licence.Mobile, _licence.LocaleFromLocaleFolder);
                                 }
-                                int dictWindowHandle = ((IntPtr) _appbar.Handle).ToInt32();
+                                int dictWindowHandle = _appbar.Handle.ToInt32();
                                 speechRecognition.OpenSpeechDictionary(dictWindowHandle);
                             }
                             else
@@ -2401,9 +2401,9 @@ namespace RW8
                             {
                                 if ((speechRecognition == null))
                                 {
-                                    speechRecognition = new SpeechRecognition.VistaSpeechRecognition(((IntPtr) _appbar.Handle).ToInt32(), _licence.Mobile, _licence.LocaleFromLocaleFolder);
+                                    speechRecognition = new SpeechRecognition.VistaSpeechRecognition(_appbar.Handle.ToInt32(), _licence.Mobile, _licence.LocaleFromLocaleFolder);
                                 }
-                                int micWindowHandle = ((IntPtr) _appbar.Handle).ToInt32();
+                                int micWindowHandle = _appbar.Handle.ToInt32();
                                 speechRecognition.OpenMicTraining(micWindowHandle);
                             }
                             else

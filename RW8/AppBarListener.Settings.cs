@@ -227,7 +227,7 @@ namespace RW8
                 return false;
 
             // Now check the contents of the correct folder
-            DirectoryInfo settingsFolder = new DirectoryInfo(@folders[0].FullName.ToString());            
+            DirectoryInfo settingsFolder = new DirectoryInfo(folders[0].FullName);            
             // Only the top level of PerUserData is listed; its subfolders are ignored.
             FileInfo[] files = settingsFolder.GetFiles();
             
@@ -241,7 +241,7 @@ namespace RW8
             
             foreach (FileInfo pFile in files)
             {
-                settingFiles.Add(pFile.Name.ToString());
+                settingFiles.Add(pFile.Name);
             }
 
             // Now check the actual files within the settings folder
@@ -349,7 +349,7 @@ namespace RW8
 
                 // An empty path, such as a virtual node, simply keeps OK disabled without running
                 // validation.
-                if (e.Path.ToString().Length > 0)
+                if (e.Path.Length > 0)
                 {
                     if (ValidateFolder(e.Path) == true)
                     {
@@ -809,9 +809,9 @@ namespace RW8
             // Boolean values are sent with their meaning swapped: "False" is sent as "On" and
             // "True" as "Off". Non-boolean values are sent unchanged, and properties not listed
             // are sent as "-".
-            if (value.ToString().ToLower() == "false")
+            if (value.ToLower() == "false")
                 value = "On";
-            else if (value.ToString().ToLower() == "true")
+            else if (value.ToLower() == "true")
                 value = "Off";
             Analytics.Analytics.Send(e.PropertyName + " - " + Analytics.Analytics.EventAction.Selected.ToString() + " - " + value, 1);
         }
@@ -877,7 +877,7 @@ namespace RW8
                     HotKeyItem[] hkItems = _settings.AppBar.HotKeyItems;
                     for (int i = 0; i < hkItems.Length; i++)
                     {
-                        HotKeyItem sItem = (HotKeyItem)hkItems[i];
+                        HotKeyItem sItem = hkItems[i];
                         bool canUse = CanHkBeUsed(sItem.sFunction, "");
                         UpdateHotkeySubscription(sItem.sFunction, canUse);
                     }
@@ -894,7 +894,7 @@ namespace RW8
 
                         try
                         {
-                            switch ((string)sSplitter[1].ToString().Trim())
+                            switch (sSplitter[1].Trim())
                             {
                                 case "0":
                                     value = e.PropertyName.Replace("0", "Left");
@@ -929,9 +929,9 @@ namespace RW8
                     break;
             }
 
-            if (value.ToString().ToLower() == "false")
+            if (value.ToLower() == "false")
                 value = "On";
-            else if (value.ToString().ToLower() == "true")
+            else if (value.ToLower() == "true")
                 value = "Off";
 
             Analytics.Analytics.Send(e.PropertyName + " - " + Analytics.Analytics.EventAction.Selected.ToString() + " - " + value , 1);

@@ -65,7 +65,7 @@ namespace RW8
                     if (_settings.AppBar.RunOnStartUp)
                     {
                         // if we want to run on start up then set the value in the registry
-                        runKey.SetValue("Read&Write", Application.ExecutablePath.ToString());
+                        runKey.SetValue("Read&Write", Application.ExecutablePath);
                     }
                     else
                     {
@@ -103,7 +103,7 @@ namespace RW8
 				{
 					this._frmSplash.Close();
 					// Clearing the field makes a second call do nothing.
-					this._frmSplash = (SplashScreen)null;
+					this._frmSplash = null;
 				}
 			}
 			catch (Exception ex)
