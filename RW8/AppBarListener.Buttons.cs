@@ -35,7 +35,6 @@ namespace RW8
         public void ClickButton(string ButtonTag, string dictionaryText = "")
         {
             try {
-                string userPath = System.IO.Path.GetTempPath();
                 // The singletons are fetched again on every click, and the engine gets the toolbar
                 // before any branch uses it.
                 _settings = ApplicationSettings.Instance;
@@ -1442,8 +1441,7 @@ namespace RW8
                                 translation.BaseURL = @"http://translator.example/Default.aspx";
                             }
 
-                            string temp = System.Web.HttpUtility.HtmlEncode(selectedTranslationText);
-                            translation.Text = temp;
+                            translation.Text = System.Web.HttpUtility.HtmlEncode(selectedTranslationText);
 
                             // An empty source language is saved as "en". If the target is also
                             // "en", this call targets "es" for UK and Australia and "fr" for every

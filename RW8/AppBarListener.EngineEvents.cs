@@ -636,8 +636,7 @@ namespace RW8
                     frmSpellaloud.Closing += frmSpellaloud_Closing;
                     frmSpellaloud.Show();
                 }
-                string spell = evArgs.PredictionWord;
-                frmSpellaloud.SpellItAloud(spell);
+                frmSpellaloud.SpellItAloud(evArgs.PredictionWord);
                 _spellAloudOpen = true;
             }
             catch (Exception ex)

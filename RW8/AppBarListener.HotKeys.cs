@@ -985,9 +985,7 @@ namespace RW8
                     frmSpellaloud.Show();
                 }
 
-                string sWord = evArgs.Word;
-
-                frmSpellaloud.SpellItAloud(sWord);
+                frmSpellaloud.SpellItAloud(evArgs.Word);
 
                 _spellAloudOpen = true;
             }
@@ -1014,9 +1012,7 @@ namespace RW8
                     frmSpellaloud.Show();
                 }
 
-                string sWord = evArgs.Word;
-
-                frmSpellaloud.SpellItAloud(sWord);
+                frmSpellaloud.SpellItAloud(evArgs.Word);
 
                 _spellAloudOpen = true;
             }

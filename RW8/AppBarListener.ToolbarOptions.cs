@@ -804,9 +804,7 @@ namespace RW8
         #region Unload PDF Aloud
         internal bool UnloadPdfAloud()
         {
-            bool success = false;
-
-            return success;
+            return false;
         }
         #endregion
 
