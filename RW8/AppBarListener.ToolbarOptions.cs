@@ -954,52 +954,51 @@ namespace RW8
         {
             try
             {
-                // Despite its name, this holds the per-user local application data folder.
-                string CommonAppDataFolder = System.Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+                string LocalAppDataFolder = System.Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
 
                 // Is Adobe installed?
-                if (Directory.Exists(CommonAppDataFolder + "\\Adobe\\Acrobat\\"))
+                if (Directory.Exists(LocalAppDataFolder + "\\Adobe\\Acrobat\\"))
                 {
                     // create a folder if it does not already exist
 
-                    Directory.CreateDirectory(CommonAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud");
+                    Directory.CreateDirectory(LocalAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud");
 
 
                     // The full set of defaults is written only when the ini file is new. After
                     // that only the pitch is refreshed, so other values set in the add-in are
                     // kept.
-                    if (!File.Exists(CommonAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini"))
+                    if (!File.Exists(LocalAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini"))
                     {
                         //create pdfaloud.ini
                         //then setup to RW setting for the first time.
-                        WritePrivateProfileString("settings", "arrows", "yes", CommonAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
-                        WritePrivateProfileString("settings", "paintparaflow", "yes", CommonAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
-                        WritePrivateProfileString("settings", "clearcurrentflow", "yes", CommonAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
-                        WritePrivateProfileString("settings", "paracolor", "3", CommonAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
-                        WritePrivateProfileString("settings", "ffindex", "1", CommonAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
-                        WritePrivateProfileString("settings", "continuousread", "yes", CommonAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
-                        WritePrivateProfileString("settings", "sentcolor", "2", CommonAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
-                        WritePrivateProfileString("settings", "speed", global::ApplicationSettings.Instance.Speech.VoiceSpeed.ToString(), CommonAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
-                        WritePrivateProfileString("settings", "voice", global::ApplicationSettings.Instance.Speech.CurrentVoice, CommonAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
-                        WritePrivateProfileString("settings", "validchars", "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789@", CommonAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
-                        WritePrivateProfileString("settings", "bgcolor", "6", CommonAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
-                        WritePrivateProfileString("settings", "fgcolor", "1", CommonAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
-                        WritePrivateProfileString("settings", "volume", global::ApplicationSettings.Instance.Speech.VoiceVolume.ToString(), CommonAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
-                        WritePrivateProfileString("settings", "hoverhighlitemode", "no", CommonAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
-                        WritePrivateProfileString("settings", "autoflowarea", "no", CommonAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
-                        WritePrivateProfileString("settings", "pitch", ConvertPitchToSapiValue(global::ApplicationSettings.Instance.Speech.VoicePitch).ToString(), CommonAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
-                        WritePrivateProfileString("settings", "settletime", "17", CommonAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
-                        WritePrivateProfileString("settings", "stoponscroll", "no", CommonAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
-                        WritePrivateProfileString("settings", "jumpnextpage", "yes", CommonAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
-                        WritePrivateProfileString("settings", "contentwarning", "no", CommonAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
-                        WritePrivateProfileString("settings", "exportwords", "no", CommonAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
-                        WritePrivateProfileString("settings", "webwarning", "no", CommonAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
-                        WritePrivateProfileString("settings", "pageviewwarning", "no", CommonAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
-                        WritePrivateProfileString("settings", "redirect", "no", CommonAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
+                        WritePrivateProfileString("settings", "arrows", "yes", LocalAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
+                        WritePrivateProfileString("settings", "paintparaflow", "yes", LocalAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
+                        WritePrivateProfileString("settings", "clearcurrentflow", "yes", LocalAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
+                        WritePrivateProfileString("settings", "paracolor", "3", LocalAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
+                        WritePrivateProfileString("settings", "ffindex", "1", LocalAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
+                        WritePrivateProfileString("settings", "continuousread", "yes", LocalAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
+                        WritePrivateProfileString("settings", "sentcolor", "2", LocalAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
+                        WritePrivateProfileString("settings", "speed", global::ApplicationSettings.Instance.Speech.VoiceSpeed.ToString(), LocalAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
+                        WritePrivateProfileString("settings", "voice", global::ApplicationSettings.Instance.Speech.CurrentVoice, LocalAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
+                        WritePrivateProfileString("settings", "validchars", "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789@", LocalAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
+                        WritePrivateProfileString("settings", "bgcolor", "6", LocalAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
+                        WritePrivateProfileString("settings", "fgcolor", "1", LocalAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
+                        WritePrivateProfileString("settings", "volume", global::ApplicationSettings.Instance.Speech.VoiceVolume.ToString(), LocalAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
+                        WritePrivateProfileString("settings", "hoverhighlitemode", "no", LocalAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
+                        WritePrivateProfileString("settings", "autoflowarea", "no", LocalAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
+                        WritePrivateProfileString("settings", "pitch", ConvertPitchToSapiValue(global::ApplicationSettings.Instance.Speech.VoicePitch).ToString(), LocalAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
+                        WritePrivateProfileString("settings", "settletime", "17", LocalAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
+                        WritePrivateProfileString("settings", "stoponscroll", "no", LocalAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
+                        WritePrivateProfileString("settings", "jumpnextpage", "yes", LocalAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
+                        WritePrivateProfileString("settings", "contentwarning", "no", LocalAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
+                        WritePrivateProfileString("settings", "exportwords", "no", LocalAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
+                        WritePrivateProfileString("settings", "webwarning", "no", LocalAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
+                        WritePrivateProfileString("settings", "pageviewwarning", "no", LocalAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
+                        WritePrivateProfileString("settings", "redirect", "no", LocalAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
                     }
                     else
                     {
-                        WritePrivateProfileString("settings", "pitch", ConvertPitchToSapiValue(global::ApplicationSettings.Instance.Speech.VoicePitch).ToString(), CommonAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
+                        WritePrivateProfileString("settings", "pitch", ConvertPitchToSapiValue(global::ApplicationSettings.Instance.Speech.VoicePitch).ToString(), LocalAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pdfaloud.ini");
                     }
 
                     // Pronunciations are written on every call. Each entry is added or overwritten
@@ -1007,7 +1006,7 @@ namespace RW8
                     // removed from the settings stay in the file.
                     foreach (PronunciationItem pI in global::ApplicationSettings.Instance.Speech.PronunciationItems)
                     {
-                        WritePrivateProfileString("pron", pI.OriginalWord, pI.Pronunciation, CommonAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pron.ini");
+                        WritePrivateProfileString("pron", pI.OriginalWord, pI.Pronunciation, LocalAppDataFolder + "\\Adobe\\Acrobat\\11.0\\_PDFAloud\\pron.ini");
                     }
 
                 }
@@ -1204,25 +1203,25 @@ namespace RW8
         {
             try
             {
-                string CommonAppDataFolder = System.Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+                string LocalAppDataFolder = System.Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
 
                 // If file exists
-                if (File.Exists(CommonAppDataFolder + "\\Adobe\\Acrobat\\" + sVersion + "\\_pdfaloud\\pdfaloud.ini"))
+                if (File.Exists(LocalAppDataFolder + "\\Adobe\\Acrobat\\" + sVersion + "\\_pdfaloud\\pdfaloud.ini"))
                 {
                     //copy it to the current user folder
-                    System.IO.File.Copy(CommonAppDataFolder + "\\Adobe\\Acrobat\\" + sVersion + "\\_pdfaloud\\pdfaloud.ini", _settings.CurrentPath.UserPath + "\\pdfaloud.ini", true);
+                    System.IO.File.Copy(LocalAppDataFolder + "\\Adobe\\Acrobat\\" + sVersion + "\\_pdfaloud\\pdfaloud.ini", _settings.CurrentPath.UserPath + "\\pdfaloud.ini", true);
                 }
 
-                if (File.Exists(CommonAppDataFolder + "\\Adobe\\Acrobat\\" + sVersion + "\\_pdfaloud\\pron.ini"))
+                if (File.Exists(LocalAppDataFolder + "\\Adobe\\Acrobat\\" + sVersion + "\\_pdfaloud\\pron.ini"))
                 {
                     //copy it to the current user folder
-                    System.IO.File.Copy(CommonAppDataFolder + "\\Adobe\\Acrobat\\" + sVersion + "\\_pdfaloud\\pron.ini", _settings.CurrentPath.UserPath + "\\pron.ini", true);
+                    System.IO.File.Copy(LocalAppDataFolder + "\\Adobe\\Acrobat\\" + sVersion + "\\_pdfaloud\\pron.ini", _settings.CurrentPath.UserPath + "\\pron.ini", true);
                 }
 
                 // The add-in's log is appended to this program's log with a line break and only
                 // then deleted. If reading or writing fails, the delete is skipped and the entries
                 // stay in the add-in folder.
-                if (File.Exists(CommonAppDataFolder + "\\Adobe\\Acrobat\\" + sVersion + "\\_pdfaloud\\ActLog.txt"))
+                if (File.Exists(LocalAppDataFolder + "\\Adobe\\Acrobat\\" + sVersion + "\\_pdfaloud\\ActLog.txt"))
                 {
                     //Read Activity Log and add it to RW Activity log, then delete ActLog.txt
                     try
@@ -1230,7 +1229,7 @@ namespace RW8
                         string strActLog = "";
                         string strRWActLog = "";
 
-                        StreamReader fileReader = new StreamReader(CommonAppDataFolder + "\\Adobe\\Acrobat\\" + sVersion + "\\_pdfaloud\\ActLog.txt");
+                        StreamReader fileReader = new StreamReader(LocalAppDataFolder + "\\Adobe\\Acrobat\\" + sVersion + "\\_pdfaloud\\ActLog.txt");
                         strActLog = fileReader.ReadToEnd();
                         fileReader.Close();
 
@@ -1249,7 +1248,7 @@ namespace RW8
                         tw.Write(strRWActLog);
                         tw.Close();
 
-                        System.IO.File.Delete(CommonAppDataFolder + "\\Adobe\\Acrobat\\" + sVersion + "\\_pdfaloud\\ActLog.txt");
+                        System.IO.File.Delete(LocalAppDataFolder + "\\Adobe\\Acrobat\\" + sVersion + "\\_pdfaloud\\ActLog.txt");
                     }
                     catch (Exception ex)
                     {
