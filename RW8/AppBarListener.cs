@@ -25,9 +25,9 @@ namespace RW8
             bool result = false;
             IntPtr ret = IntPtr.Zero;
             StringBuilder builder = new StringBuilder();
-            string NinewFile = "";
-            int intindex = 0;
-            int intindex1 = 0;
+            string readerPath = "";
+            int markerIndex = 0;
+            int lastBackslashIndex = 0;
             try
             {
                 if (_licence.Mobile)
@@ -49,16 +49,16 @@ namespace RW8
                 switch ((int)ret)
                 {
                     case ERROR_FILE_NO_ASSOCIATION:
-                        NinewFile = "no association";
+                        readerPath = "no association";
                         break;
                     case ERROR_FILE_NOT_FOUND:
-                        NinewFile = "error";
+                        readerPath = "error";
                         break;
                     case ERROR_PATH_NOT_FOUND:
-                        NinewFile = "error";
+                        readerPath = "error";
                         break;
                     case ERROR_BAD_FORMAT:
-                        NinewFile = "error";
+                        readerPath = "error";
                         break;
                     default:
                         // FindExecutable reports success with a value above 32, and the values at
@@ -66,23 +66,23 @@ namespace RW8
                         // the lower bound.
                         if ((int)ret >= ERROR_FILE_SUCCESS)
                         {
-                            char index = '\u0001';
-                            NinewFile = builder.ToString();
+                            char cutMarker = '\u0001';
+                            readerPath = builder.ToString();
                             // The returned path is cut at the first U+0001 character when one is
                             // present. Then everything from the last backslash on is removed,
                             // leaving the reader's folder, where the plug-in file is looked for.
-                            intindex = NinewFile.IndexOf(index);
-                            if (intindex != -1)
-                                NinewFile = NinewFile.Substring(0, intindex);
-                            if (NinewFile != "")
+                            markerIndex = readerPath.IndexOf(cutMarker);
+                            if (markerIndex != -1)
+                                readerPath = readerPath.Substring(0, markerIndex);
+                            if (readerPath != "")
                             {
                                 // This assumes the path contains a backslash. If it does not,
                                 // LastIndexOf returns -1, Substring throws, and the catch returns
                                 // false.
-                                intindex1 = NinewFile.LastIndexOf("\\");
-                                NinewFile = NinewFile.Substring(0, intindex1);
-                                NinewFile += "\\plug_ins\\jalnetro\\pdfaloud.api";
-                                if (System.IO.File.Exists(NinewFile) == true)
+                                lastBackslashIndex = readerPath.LastIndexOf("\\");
+                                readerPath = readerPath.Substring(0, lastBackslashIndex);
+                                readerPath += "\\plug_ins\\jalnetro\\pdfaloud.api";
+                                if (System.IO.File.Exists(readerPath) == true)
                                 {
                                     result = true;
                                 }
@@ -398,8 +398,8 @@ namespace RW8
         {
             try
             {
-                string s = "";
-                ArrayList al = new ArrayList(), y = new ArrayList();
+                string savedButtonName = "";
+                ArrayList buttonNames = new ArrayList(), buttonPositions = new ArrayList();
 
                 for (int i = 0; i <= ((ICollection)_toolbar).Count - 1; i++)
                 {
@@ -411,165 +411,165 @@ namespace RW8
                         switch (_toolbar.getText(i))
                         {
                             case "Spell Check":
-                                al.Add("spelling");
-                                y.Add("spelling" + ":" + i.ToString());
+                                buttonNames.Add("spelling");
+                                buttonPositions.Add("spelling" + ":" + i.ToString());
                                 break;
                             case "Prediction":
-                                al.Add("prediction");
-                                y.Add("prediction" + ":" + i.ToString());
+                                buttonNames.Add("prediction");
+                                buttonPositions.Add("prediction" + ":" + i.ToString());
                                 break;
                             case "Dictionary":
-                                al.Add("dictionary");
-                                y.Add("dictionary" + ":" + i.ToString());
+                                buttonNames.Add("dictionary");
+                                buttonPositions.Add("dictionary" + ":" + i.ToString());
                                 break;
                             case "Image Dictionary":
-                                al.Add("image dictionary");
-                                y.Add("image dictionary" + ":" + i.ToString());
+                                buttonNames.Add("image dictionary");
+                                buttonPositions.Add("image dictionary" + ":" + i.ToString());
                                 break;
                             case "Picture Dictionary":
-                                al.Add("picture dictionary");
-                                y.Add("picture dictionary" + ":" + i.ToString());
+                                buttonNames.Add("picture dictionary");
+                                buttonPositions.Add("picture dictionary" + ":" + i.ToString());
                                 break;
                             case "Word Wizard":
-                                al.Add("word wizard");
-                                y.Add("word wizard" + ":" + i.ToString());
+                                buttonNames.Add("word wizard");
+                                buttonPositions.Add("word wizard" + ":" + i.ToString());
                                 break;
                             case "Show":
-                                al.Add("show homophones in ms word");
-                                y.Add("show homophones in ms word" + ":" + i.ToString());
+                                buttonNames.Add("show homophones in ms word");
+                                buttonPositions.Add("show homophones in ms word" + ":" + i.ToString());
                                 break;
                             case "Sounds Like":
-                                al.Add("get homophone suggestions");
-                                y.Add("get homophone suggestions" + ":" + i.ToString());
+                                buttonNames.Add("get homophone suggestions");
+                                buttonPositions.Add("get homophone suggestions" + ":" + i.ToString());
                                 break;
                             case "Hide":
-                                al.Add("hide homophones in ms word");
-                                y.Add("hide homophones in ms word" + ":" + i.ToString());
+                                buttonNames.Add("hide homophones in ms word");
+                                buttonPositions.Add("hide homophones in ms word" + ":" + i.ToString());
                                 break;
                             case "Verb Checker":
-                                al.Add("verb checker");
-                                y.Add("verb checker" + ":" + i.ToString());
+                                buttonNames.Add("verb checker");
+                                buttonPositions.Add("verb checker" + ":" + i.ToString());
                                 break;
                             case "Calculator":
-                                al.Add("calculator");
-                                y.Add("calculator" + ":" + i.ToString());
+                                buttonNames.Add("calculator");
+                                buttonPositions.Add("calculator" + ":" + i.ToString());
                                 break;
                             case "Rewind":
-                                al.Add("rewind speech");
-                                y.Add("rewind speech" + ":" + i.ToString());
+                                buttonNames.Add("rewind speech");
+                                buttonPositions.Add("rewind speech" + ":" + i.ToString());
                                 break;
                             case "Play":
-                                al.Add("speak current");
-                                y.Add("speak current" + ":" + i.ToString());
+                                buttonNames.Add("speak current");
+                                buttonPositions.Add("speak current" + ":" + i.ToString());
                                 break;
                             case "Pause":
-                                al.Add("pause speech");
-                                y.Add("pause speech" + ":" + i.ToString());
+                                buttonNames.Add("pause speech");
+                                buttonPositions.Add("pause speech" + ":" + i.ToString());
                                 break;
                             case "Forward":
-                                al.Add("fast forward speech");
-                                y.Add("fast forward speech" + ":" + i.ToString());
+                                buttonNames.Add("fast forward speech");
+                                buttonPositions.Add("fast forward speech" + ":" + i.ToString());
                                 break;
                             case "Stop":
-                                al.Add("stop speech");
-                                y.Add("stop speech" + ":" + i.ToString());
+                                buttonNames.Add("stop speech");
+                                buttonPositions.Add("stop speech" + ":" + i.ToString());
                                 break;
                             case "Screenshot Reader":
-                                al.Add("screenshot reader");
-                                y.Add("screenshot reader" + ":" + i.ToString());
+                                buttonNames.Add("screenshot reader");
+                                buttonPositions.Add("screenshot reader" + ":" + i.ToString());
                                 break;
                             case "Speech Maker":
-                                al.Add("speech maker");
-                                y.Add("speech maker" + ":" + i.ToString());
+                                buttonNames.Add("speech maker");
+                                buttonPositions.Add("speech maker" + ":" + i.ToString());
                                 break;
                             case "Daisy Reader":
-                                al.Add("daisy reader");
-                                y.Add("daisy reader" + ":" + i.ToString());
+                                buttonNames.Add("daisy reader");
+                                buttonPositions.Add("daisy reader" + ":" + i.ToString());
                                 break;
                             case "Pronounce":
-                                al.Add("pronunciation tutor");
-                                y.Add("pronunciation tutor" + ":" + i.ToString());
+                                buttonNames.Add("pronunciation tutor");
+                                buttonPositions.Add("pronunciation tutor" + ":" + i.ToString());
                                 break;
                             case "Scan":
-                                al.Add("scan text");
-                                y.Add("scan text" + ":" + i.ToString());
+                                buttonNames.Add("scan text");
+                                buttonPositions.Add("scan text" + ":" + i.ToString());
                                 break;
                             case "Fact Finder":
-                                al.Add("fact finder");
-                                y.Add("fact finder" + ":" + i.ToString());
+                                buttonNames.Add("fact finder");
+                                buttonPositions.Add("fact finder" + ":" + i.ToString());
                                 break;
                             case "Fact Folder":
-                                al.Add("fact folder");
-                                y.Add("fact folder" + ":" + i.ToString());
+                                buttonNames.Add("fact folder");
+                                buttonPositions.Add("fact folder" + ":" + i.ToString());
                                 break;
                             case "Fact Mapper":
-                                al.Add("fact mapper");
-                                y.Add("fact mapper" + ":" + i.ToString());
+                                buttonNames.Add("fact mapper");
+                                buttonPositions.Add("fact mapper" + ":" + i.ToString());
                                 break;
                             case "Screen Masking":
-                                al.Add("screen masking");
-                                y.Add("screen masking" + ":" + i.ToString());
+                                buttonNames.Add("screen masking");
+                                buttonPositions.Add("screen masking" + ":" + i.ToString());
                                 break;
                             case "Speech Input":
-                                al.Add("speech input");
-                                y.Add("speech input" + ":" + i.ToString());
+                                buttonNames.Add("speech input");
+                                buttonPositions.Add("speech input" + ":" + i.ToString());
                                 break;
                             case "Translator":
-                                al.Add("translator");
-                                y.Add("translator" + ":" + i.ToString());
+                                buttonNames.Add("translator");
+                                buttonPositions.Add("translator" + ":" + i.ToString());
                                 break;
                             case "Yellow highlight":
-                                al.Add("yellow highlight");
-                                y.Add("yellow highlight" + ":" + i.ToString());
+                                buttonNames.Add("yellow highlight");
+                                buttonPositions.Add("yellow highlight" + ":" + i.ToString());
                                 break;
                             case "Blue highlight":
-                                al.Add("blue highlight");
-                                y.Add("blue highlight" + ":" + i.ToString());
+                                buttonNames.Add("blue highlight");
+                                buttonPositions.Add("blue highlight" + ":" + i.ToString());
                                 break;
                             case "Green highlight":
-                                al.Add("green highlight");
-                                y.Add("green highlight" + ":" + i.ToString());
+                                buttonNames.Add("green highlight");
+                                buttonPositions.Add("green highlight" + ":" + i.ToString());
                                 break;
                             case "Pink highlight":
-                                al.Add("pink highlight");
-                                y.Add("pink highlight" + ":" + i.ToString());
+                                buttonNames.Add("pink highlight");
+                                buttonPositions.Add("pink highlight" + ":" + i.ToString());
                                 break;
                             case "Clear highlights":
-                                al.Add("clear highlights");
-                                y.Add("clear highlights" + ":" + i.ToString());
+                                buttonNames.Add("clear highlights");
+                                buttonPositions.Add("clear highlights" + ":" + i.ToString());
                                 break;
                             case "Collect highlights":
-                                al.Add("collect highlights");
-                                y.Add("collect highlights" + ":" + i.ToString());
+                                buttonNames.Add("collect highlights");
+                                buttonPositions.Add("collect highlights" + ":" + i.ToString());
                                 break;
                             case "Vocabulary":
-                                al.Add("vocabulary list");
-                                y.Add("vocabulary list" + ":" + i.ToString());
+                                buttonNames.Add("vocabulary list");
+                                buttonPositions.Add("vocabulary list" + ":" + i.ToString());
                                 break;
                             case "Summary":
-                                al.Add("summary");
-                                y.Add("summary" + ":" + i.ToString());
+                                buttonNames.Add("summary");
+                                buttonPositions.Add("summary" + ":" + i.ToString());
                                 break;
                             case "Help":
-                                al.Add("help");
-                                y.Add("help" + ":" + i.ToString());
+                                buttonNames.Add("help");
+                                buttonPositions.Add("help" + ":" + i.ToString());
                                 break;
                             case "PDF Aloud":
-                                al.Add("pdf aloud");
-                                y.Add("pdf aloud" + ":" + i.ToString());
+                                buttonNames.Add("pdf aloud");
+                                buttonPositions.Add("pdf aloud" + ":" + i.ToString());
                                 break;
                             default:
-                                al.Add(_toolbar.getText(i).ToLower());
-                                y.Add(_toolbar.getText(i).ToLower() + ":" + i.ToString());
+                                buttonNames.Add(_toolbar.getText(i).ToLower());
+                                buttonPositions.Add(_toolbar.getText(i).ToLower() + ":" + i.ToString());
                                 break;
 
                         }
                     }
                 }
 
-                // BinarySearch below needs al to be sorted with the same comparer. Names from
-                // settings are lower-cased to match the lower-cased entries here.
-                al.Sort();
+                // BinarySearch below needs buttonNames to be sorted with the same comparer. Names
+                // from settings are lower-cased to match the lower-cased entries here.
+                buttonNames.Sort();
                 foreach (ButtonGroupItem bgi in _settings.AppBar.ButtonGroupItems)
                 {
 
@@ -579,25 +579,25 @@ namespace RW8
                     {
                         foreach (ToolbarButtonItem tbi in bgi.ToolbarButtonGroupItems)
                         {
-                            s = "";
-                            s = tbi.sButtonName.ToLower();
-                            if (al.BinarySearch(s) >= 0)
+                            savedButtonName = "";
+                            savedButtonName = tbi.sButtonName.ToLower();
+                            if (buttonNames.BinarySearch(savedButtonName) >= 0)
                             {
-                                // The loop bound uses <= Count, so reaching y[Count] throws and
-                                // the whole method ends in the catch. When a name is found, the
-                                // break exits earlier.
-                                for (int idx = 0; idx <= y.Count; idx++)
+                                // The loop bound uses <= Count, so reaching buttonPositions[Count]
+                                // throws and the whole method ends in the catch. When a name is
+                                // found, the break exits earlier.
+                                for (int idx = 0; idx <= buttonPositions.Count; idx++)
                                 {
-                                    string nv = y[idx].ToString();
+                                    string positionEntry = buttonPositions[idx].ToString();
                                     // The whole name before the colon must match, so "dictionary"
                                     // does not take the "picture dictionary" entry.
-                                    if (nv.StartsWith(s + ":", StringComparison.Ordinal))
+                                    if (positionEntry.StartsWith(savedButtonName + ":", StringComparison.Ordinal))
                                     {
-                                        // Entries in y have the form "name:index", for example
-                                        // "spelling:3", and the number after the colon is the
-                                        // toolbar button position.
-                                        int newString = int.Parse(nv.Split(':')[1]);
-                                        _toolbar.setVisible(newString, tbi.blnIsVisible, false);
+                                        // Entries in buttonPositions have the form "name:index",
+                                        // for example "spelling:3", and the number after the
+                                        // colon is the toolbar button position.
+                                        int buttonIndex = int.Parse(positionEntry.Split(':')[1]);
+                                        _toolbar.setVisible(buttonIndex, tbi.blnIsVisible, false);
                                         break;
                                     }
                                 }
