@@ -662,8 +662,8 @@ namespace RW8
                         }
                         else if (_hClass.WindowType != HighlightingEngine.WindowTypes.EdgeApp)
                         {
-                            string strFilePath = "";
-                            strFilePath = _hClass.GetSelectionText(false);
+                            string selectedHomophoneText = "";
+                            selectedHomophoneText = _hClass.GetSelectionText(false);
                             if (_homophones == null)
                             {
                                 InitialiseHomophones();
@@ -674,9 +674,9 @@ namespace RW8
                             {
                                 return;
                             }
-                            if ((strFilePath != ""))
+                            if ((selectedHomophoneText != ""))
                             {
-                                System.Collections.SortedList sLoaded = _homophones.GetHomophonesInString(strFilePath);
+                                System.Collections.SortedList sLoaded = _homophones.GetHomophonesInString(selectedHomophoneText);
                                 // A selection with no homophones returns without opening the
                                 // window.
                                 if ( sLoaded.Count == 0) {
@@ -734,97 +734,97 @@ namespace RW8
                         // Secure is given the key before any setter is called.
                         _calculators2.Secure(ref calculatorKey);
                         string _comIconSetPath = Application.StartupPath + "\\iconsets\\" + _settings.AppBar.ToolbarIconSet + "\\calculator24.ico";
-                        string _comProductName = _settings.ApplicationTitle;
+                        string calculatorSetting = _settings.ApplicationTitle;
                         _calculators2.setIconSetPath(ref _comIconSetPath);
-                        _calculators2.setProductName(ref _comProductName);
-                        _comProductName = Application.StartupPath;
-                        _calculators2.setStartWavPath(ref _comProductName);
+                        _calculators2.setProductName(ref calculatorSetting);
+                        calculatorSetting = Application.StartupPath;
+                        _calculators2.setStartWavPath(ref calculatorSetting);
                         // One string is reused for every setting and reassigned before each call.
                         // A setter that changes the value it receives through ref cannot affect
                         // the next setting.
-                        _comProductName = _settings.Calculator.SciAudibleClick;
-                        _calculators2.setSciAudibleClick(ref _comProductName);
-                        _comProductName = _settings.Calculator.SciBackColor;
-                        _calculators2.setSciBackColor(ref _comProductName);
-                        _comProductName = _settings.Calculator.SciForeColor;
-                        _calculators2.setSciForeColor(ref _comProductName);
-                        _comProductName = _settings.Calculator.SciFunctionColor;
-                        _calculators2.setSciFunctionColor(ref _comProductName);
-                        _comProductName = _settings.Calculator.SciHeight;
-                        _calculators2.setSciHeight(ref _comProductName);
-                        _comProductName = _settings.Calculator.SciNumberColor;
-                        _calculators2.setSciNumberColor(ref _comProductName);
-                        _comProductName = _settings.Calculator.SciNumberSystem;
-                        _calculators2.setSciNumberSystem(ref _comProductName);
-                        _comProductName = _settings.Calculator.SciOperatorColor;
-                        _calculators2.setSciOperatorColor(ref _comProductName);
-                        _comProductName = _settings.Calculator.SciShowAudit;
-                        _calculators2.setSciShowAudit(ref _comProductName);
-                        _comProductName = _settings.Calculator.SciSpeechClick;
-                        _calculators2.setSciSpeechClick(ref _comProductName);
-                        _comProductName = _settings.Calculator.SciSpeechMouse;
-                        _calculators2.setSciSpeechMouse(ref _comProductName);
-                        _comProductName = _settings.Calculator.SciTrigType;
-                        _calculators2.setSciTrigType(ref _comProductName);
-                        _comProductName = _settings.Calculator.SciWidth;
+                        calculatorSetting = _settings.Calculator.SciAudibleClick;
+                        _calculators2.setSciAudibleClick(ref calculatorSetting);
+                        calculatorSetting = _settings.Calculator.SciBackColor;
+                        _calculators2.setSciBackColor(ref calculatorSetting);
+                        calculatorSetting = _settings.Calculator.SciForeColor;
+                        _calculators2.setSciForeColor(ref calculatorSetting);
+                        calculatorSetting = _settings.Calculator.SciFunctionColor;
+                        _calculators2.setSciFunctionColor(ref calculatorSetting);
+                        calculatorSetting = _settings.Calculator.SciHeight;
+                        _calculators2.setSciHeight(ref calculatorSetting);
+                        calculatorSetting = _settings.Calculator.SciNumberColor;
+                        _calculators2.setSciNumberColor(ref calculatorSetting);
+                        calculatorSetting = _settings.Calculator.SciNumberSystem;
+                        _calculators2.setSciNumberSystem(ref calculatorSetting);
+                        calculatorSetting = _settings.Calculator.SciOperatorColor;
+                        _calculators2.setSciOperatorColor(ref calculatorSetting);
+                        calculatorSetting = _settings.Calculator.SciShowAudit;
+                        _calculators2.setSciShowAudit(ref calculatorSetting);
+                        calculatorSetting = _settings.Calculator.SciSpeechClick;
+                        _calculators2.setSciSpeechClick(ref calculatorSetting);
+                        calculatorSetting = _settings.Calculator.SciSpeechMouse;
+                        _calculators2.setSciSpeechMouse(ref calculatorSetting);
+                        calculatorSetting = _settings.Calculator.SciTrigType;
+                        _calculators2.setSciTrigType(ref calculatorSetting);
+                        calculatorSetting = _settings.Calculator.SciWidth;
                         // A scientific width below 8985 is raised to 8985; "6000" becomes "8985"
                         // and "9500" is passed on unchanged. A value that is not a number makes
                         // int.Parse throw, and the outer catch then logs it and the calculator is
                         // not shown.
-                        if (int.Parse(_comProductName) < 8985)
+                        if (int.Parse(calculatorSetting) < 8985)
                         {
-                            _comProductName = "8985";
+                            calculatorSetting = "8985";
                         }
-                        _calculators2.setSciWidth(ref _comProductName);
-                        _comProductName = _settings.Calculator.SmpAudibleClick;
-                        _calculators2.setSmpAudibleClick(ref _comProductName);
-                        _comProductName = _settings.Calculator.SmpBackColor;
-                        _calculators2.setSmpBackColor(ref _comProductName);
-                        _comProductName = _settings.Calculator.SmpDecimalPlaces;
-                        _calculators2.setSmpDecimalPlaces(ref _comProductName);
-                        _comProductName = _settings.Calculator.SmpFontBold;
-                        _calculators2.setSmpFontBold(ref _comProductName);
-                        _comProductName = _settings.Calculator.SmpFontItalic;
-                        _calculators2.setSmpFontItalic(ref _comProductName);
-                        _comProductName = _settings.Calculator.SmpFontName;
-                        _calculators2.setSmpFontName(ref _comProductName);
-                        _comProductName = _settings.Calculator.SmpFontSize;
-                        _calculators2.setSmpFontSize(ref _comProductName);
-                        _comProductName = _settings.Calculator.SmpForeColor;
-                        _calculators2.setSmpForeColor(ref _comProductName);
-                        _comProductName = _settings.Calculator.SmpNumberColor;
-                        _calculators2.setSmpNumberColor(ref _comProductName);
-                        _comProductName = _settings.Calculator.SmpOperatorColor;
-                        _calculators2.setSmpOperatorColor(ref _comProductName);
-                        _comProductName = _settings.Calculator.SmpShowAudit;
-                        _calculators2.setSmpShowAudit(ref _comProductName);
-                        _comProductName = _settings.Calculator.SmpSize;
-                        _calculators2.setSmpSize(ref _comProductName);
-                        _comProductName = _settings.Calculator.SmpSpeechClick;
-                        _calculators2.setSmpSpeechClick(ref _comProductName);
-                        _comProductName = _settings.Calculator.SmpSpeechConfirm;
-                        _calculators2.setSmpSpeechConfirm(ref _comProductName);
-                        _comProductName = _settings.Calculator.SmpSpeechMouse;
-                        _calculators2.setSmpSpeechMouse(ref _comProductName);
-                        _comProductName = _settings.Calculator.SmpWidth;
-                        _calculators2.setSmpWidth(ref _comProductName);
+                        _calculators2.setSciWidth(ref calculatorSetting);
+                        calculatorSetting = _settings.Calculator.SmpAudibleClick;
+                        _calculators2.setSmpAudibleClick(ref calculatorSetting);
+                        calculatorSetting = _settings.Calculator.SmpBackColor;
+                        _calculators2.setSmpBackColor(ref calculatorSetting);
+                        calculatorSetting = _settings.Calculator.SmpDecimalPlaces;
+                        _calculators2.setSmpDecimalPlaces(ref calculatorSetting);
+                        calculatorSetting = _settings.Calculator.SmpFontBold;
+                        _calculators2.setSmpFontBold(ref calculatorSetting);
+                        calculatorSetting = _settings.Calculator.SmpFontItalic;
+                        _calculators2.setSmpFontItalic(ref calculatorSetting);
+                        calculatorSetting = _settings.Calculator.SmpFontName;
+                        _calculators2.setSmpFontName(ref calculatorSetting);
+                        calculatorSetting = _settings.Calculator.SmpFontSize;
+                        _calculators2.setSmpFontSize(ref calculatorSetting);
+                        calculatorSetting = _settings.Calculator.SmpForeColor;
+                        _calculators2.setSmpForeColor(ref calculatorSetting);
+                        calculatorSetting = _settings.Calculator.SmpNumberColor;
+                        _calculators2.setSmpNumberColor(ref calculatorSetting);
+                        calculatorSetting = _settings.Calculator.SmpOperatorColor;
+                        _calculators2.setSmpOperatorColor(ref calculatorSetting);
+                        calculatorSetting = _settings.Calculator.SmpShowAudit;
+                        _calculators2.setSmpShowAudit(ref calculatorSetting);
+                        calculatorSetting = _settings.Calculator.SmpSize;
+                        _calculators2.setSmpSize(ref calculatorSetting);
+                        calculatorSetting = _settings.Calculator.SmpSpeechClick;
+                        _calculators2.setSmpSpeechClick(ref calculatorSetting);
+                        calculatorSetting = _settings.Calculator.SmpSpeechConfirm;
+                        _calculators2.setSmpSpeechConfirm(ref calculatorSetting);
+                        calculatorSetting = _settings.Calculator.SmpSpeechMouse;
+                        _calculators2.setSmpSpeechMouse(ref calculatorSetting);
+                        calculatorSetting = _settings.Calculator.SmpWidth;
+                        _calculators2.setSmpWidth(ref calculatorSetting);
 
                         if (!_licence.Mobile) {
                             // Mobile licences keep calculator user data in the temp folder instead
                             // of the user settings folder.
-                            _comProductName = _settings.CurrentPath.UserPath;
+                            calculatorSetting = _settings.CurrentPath.UserPath;
                         } else {
-                            _comProductName = System.IO.Path.GetTempPath();
+                            calculatorSetting = System.IO.Path.GetTempPath();
                         }
 
                         // The user data path is passed without a trailing separator, so "C:\Data\"
                         // becomes "C:\Data". A path already lacking the separator is passed as is.
-                        if (_comProductName.Substring(_comProductName.Length - 1, 1) == "\\")
+                        if (calculatorSetting.Substring(calculatorSetting.Length - 1, 1) == "\\")
                         {
-                            _comProductName = _comProductName.Substring(0, _comProductName.Length - 1);
+                            calculatorSetting = calculatorSetting.Substring(0, calculatorSetting.Length - 1);
                         }
 
-                        _calculators2.setUserDataPath(ref _comProductName);
+                        _calculators2.setUserDataPath(ref calculatorSetting);
 
                         string selectedText = _hClass.GetSelectionText(false);
                         ImageUtilities imageUitls = new ImageUtilities();
@@ -872,14 +872,14 @@ namespace RW8
                             if (blnRemoveMinButtons)
                             {
                                 IntPtr hWnd = IntPtr.Zero;
-                                int getMenuId = 1;
+                                int windowStyle = 1;
                                 int nStyle = 131072;
                                 hWnd = ImageUtilities.FindWindow("ThunderRT6FormDC", "Standard Calculator");
                                 if (hWnd != IntPtr.Zero)
                                 {
-                                    getMenuId = GetWindowLong(hWnd, GWL_STYLE);
-                                    getMenuId &= ~nStyle;
-                                    SetWindowLong(hWnd, GWL_STYLE, getMenuId);
+                                    windowStyle = GetWindowLong(hWnd, GWL_STYLE);
+                                    windowStyle &= ~nStyle;
+                                    SetWindowLong(hWnd, GWL_STYLE, windowStyle);
                                     // Changing GWL_STYLE alone does not redraw the frame.
                                     // SWP_FRAMECHANGED with NOSIZE, NOMOVE and NOZORDER makes
                                     // Windows apply the new style without moving or resizing the
@@ -1356,20 +1356,20 @@ namespace RW8
                         System.Threading.ThreadPool.QueueUserWorkItem(AddClipboardWaitCallback);
                         break;
                     case "MindMapperCustom":
-                        string httpAddress = "uk";
+                        string customLocale = "uk";
 
                         switch (_licence.LocaleFromLocaleFolder)
                         {
                             case Locale.UK:
                             case Locale.US:
                             case Locale.Australia:
-                                httpAddress = "us";
+                                customLocale = "us";
                                 break;
                             default:
                                 break;
                         }
                         string onlineMMLaucherPathMan = System.IO.Path.GetDirectoryName(Application.ExecutablePath) + System.IO.Path.DirectorySeparatorChar + "OnlineMindMapLauncher.exe";
-                        string onlineMMLaucherArgumentsMan = string.Format(System.Globalization.CultureInfo.CurrentCulture, "/local:{0} 123", httpAddress);
+                        string onlineMMLaucherArgumentsMan = string.Format(System.Globalization.CultureInfo.CurrentCulture, "/local:{0} 123", customLocale);
                         StringBuilder serialNumberStrMan = new StringBuilder(255);
                         GetPrivateProfileString("REGISTER", "SerialNumber", "", serialNumberStrMan, 255, Licence.RegisterIniPath);
                         string customSerial = serialNumberStrMan.ToString();
@@ -2118,12 +2118,12 @@ namespace RW8
                             return;
                         }
 
-                        string text2 = _hClass.GetTextReaderText(true);
-                        if (text2 != string.Empty)
+                        string clipboardReaderText = _hClass.GetTextReaderText(true);
+                        if (clipboardReaderText != string.Empty)
                         {
                             TextReaderForm trfClipboard = new TextReaderForm(CommonControls.Resources.Instance);
                             trfClipboard.Closing += frmTR_Closing;
-                            trfClipboard.passedText = text2;
+                            trfClipboard.passedText = clipboardReaderText;
                             trfClipboard.OpenInTextReader = true;
                             trfClipboard.Show();
                             _textReaderDialogOpen = true;
