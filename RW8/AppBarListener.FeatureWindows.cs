@@ -72,8 +72,8 @@ namespace RW8
             {
                 global::AppBarSettings.BibliographyFormat biblio = (global::AppBarSettings.BibliographyFormat)Enum.Parse(typeof(global::AppBarSettings.BibliographyFormat), _settings.AppBar.Bibliography.ToString());
                 HighlightOrderBy highlightOrderBy = (HighlightOrderBy)Enum.Parse(typeof(HighlightOrderBy), _settings.StudySkills.CollectOrder.ToString());
-                StudySkillsColColorsSeparation strColorSeparation = (StudySkillsColColorsSeparation)Enum.Parse(typeof(StudySkillsColColorsSeparation), _settings.StudySkills.ColorSeparator.ToString());
-                StudySkillsColItemsSeparation strSeparatrion = (StudySkillsColItemsSeparation)Enum.Parse(typeof(StudySkillsColItemsSeparation), _settings.StudySkills.HighlightSeparator.ToString());
+                StudySkillsColColorsSeparation colorSeparation = (StudySkillsColColorsSeparation)Enum.Parse(typeof(StudySkillsColColorsSeparation), _settings.StudySkills.ColorSeparator.ToString());
+                StudySkillsColItemsSeparation itemSeparation = (StudySkillsColItemsSeparation)Enum.Parse(typeof(StudySkillsColItemsSeparation), _settings.StudySkills.HighlightSeparator.ToString());
 
                 STUDYSKILLS_HIGHLIGHTCOLOR highlightColors = new STUDYSKILLS_HIGHLIGHTCOLOR();
                 highlightColors.blnBlue = _settings.StudySkills.CollectBlueHighlight;
@@ -90,7 +90,7 @@ namespace RW8
                     return;
                 }
 
-                STUDYSKILLS_COLORSEGMENT highlights = _hClass.CollectHighlightsForResearch(biblio, highlightOrderBy, _settings.StudySkills.MultiDocHighlighting, _settings.StudySkills.CollectYellowHighlight, _settings.StudySkills.CollectBlueHighlight, _settings.StudySkills.CollectGreenHighlight, _settings.StudySkills.CollectPinkHighlight, highlightOrderBy, strColorSeparation, strSeparatrion, highlightColors);
+                STUDYSKILLS_COLORSEGMENT highlights = _hClass.CollectHighlightsForResearch(biblio, highlightOrderBy, _settings.StudySkills.MultiDocHighlighting, _settings.StudySkills.CollectYellowHighlight, _settings.StudySkills.CollectBlueHighlight, _settings.StudySkills.CollectGreenHighlight, _settings.StudySkills.CollectPinkHighlight, highlightOrderBy, colorSeparation, itemSeparation, highlightColors);
 
                 if (highlights.sRangeText != null)
                 {
@@ -912,7 +912,7 @@ namespace RW8
             }
 
             //then check the registry entry from installer, which takes precedence when present
-            object value1 = null;
+            object videoToursPath = null;
 
             //the installer does not support installs on x64 bit machines see RWAC-829 and RWAC-650
             RegistryKey regKey = Registry.LocalMachine;
@@ -922,11 +922,11 @@ namespace RW8
 
                 if (regKey != null)
                 {
-                    value1 = regKey.GetValue("VideoToursPath");
+                    videoToursPath = regKey.GetValue("VideoToursPath");
 
-                    if (value1 != null)
+                    if (videoToursPath != null)
                     {
-                        ret = value1.ToString();
+                        ret = videoToursPath.ToString();
                     }
 
                     regKey.Close();

@@ -764,7 +764,7 @@ namespace RW8
         /// </summary>
         public bool DeleteSettingsFile()
         {
-            bool b = true;
+            bool deleted = true;
             try
             {
                 // When _userpath is empty or "RunFromStick", the settings' own user path is used
@@ -790,10 +790,10 @@ namespace RW8
             }
             catch (Exception ex)
             {
-                b = false;
+                deleted = false;
                 Trace.WriteLine("Error in method: " + ex);
             }
-            return b;
+            return deleted;
         }
 
         /// <summary>
@@ -1079,26 +1079,26 @@ namespace RW8
             if (PropertyController.Instance == null)
                 LoadPropertyController();
 
-            System.Windows.Forms.FolderBrowserDialog FilePath = new System.Windows.Forms.FolderBrowserDialog();
+            System.Windows.Forms.FolderBrowserDialog exportFolderDialog = new System.Windows.Forms.FolderBrowserDialog();
             string AppTitle = _settings.ApplicationTitle;
             // Doubling the ampersand makes the title show a literal "&" in the dialog text.
             AppTitle = AppTitle.Replace("&", "&&");
-            FilePath.Description = "Please browse to your preferred storage location for your " + AppTitle + " Settings";
-            FilePath.ShowNewFolderButton = true;
+            exportFolderDialog.Description = "Please browse to your preferred storage location for your " + AppTitle + " Settings";
+            exportFolderDialog.ShowNewFolderButton = true;
 
-            if (FilePath.ShowDialog() == DialogResult.OK)
+            if (exportFolderDialog.ShowDialog() == DialogResult.OK)
             {
-                if (Directory.Exists(FilePath.SelectedPath + @"\JalnetroExportedSettings\PerUserData"))
+                if (Directory.Exists(exportFolderDialog.SelectedPath + @"\JalnetroExportedSettings\PerUserData"))
                 {
                     if (System.Windows.Forms.MessageBox.Show("There may already be settings stored in this location, saving settings to this location will overwrite any that are present - are you sure you want to save settings to this location?", "Saved settings already present", MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk) == DialogResult.Cancel)
                         return;
                 }
 
-                Directory.CreateDirectory(FilePath.SelectedPath + @"\JalnetroExportedSettings\PerUserData");
+                Directory.CreateDirectory(exportFolderDialog.SelectedPath + @"\JalnetroExportedSettings\PerUserData");
                 // Settings are saved first so the copied files reflect the current session.
                 _storage.SaveSettings();
-                CopySettings(ApplicationSettings.Instance.CurrentPath.UserPath, FilePath.SelectedPath + @"\JalnetroExportedSettings\PerUserData", true);
-                System.Windows.Forms.MessageBox.Show("Your Current Per User Settings have been saved to: " + FilePath.SelectedPath, "Settings Saved");
+                CopySettings(ApplicationSettings.Instance.CurrentPath.UserPath, exportFolderDialog.SelectedPath + @"\JalnetroExportedSettings\PerUserData", true);
+                System.Windows.Forms.MessageBox.Show("Your Current Per User Settings have been saved to: " + exportFolderDialog.SelectedPath, "Settings Saved");
             }
 
         }

@@ -974,8 +974,8 @@ namespace RW8
         {
             // These record whether ToggleButton and Toggled were already on. Only states this
             // method switched on are switched back off after the menu.
+            bool wasToggleButton = false;
             bool wasToggled = false;
-            bool wasButtonToggled = false;
             try
             {
                 if (!((THControls.ToolBarButton)sender).ToggleButton)
@@ -984,7 +984,7 @@ namespace RW8
                 }
                 else
                 {
-                    wasToggled = true;
+                    wasToggleButton = true;
                 }
 
                 if (!((THControls.ToolBarButton)sender).Toggled)
@@ -993,7 +993,7 @@ namespace RW8
                 }
                 else
                 {
-                    wasButtonToggled = true;
+                    wasToggled = true;
                 }
 
 
@@ -1051,13 +1051,13 @@ namespace RW8
 
                 // The hover highlight is cleared along with the toggle, so the button does not
                 // stay lit after the menu.
-                if (!wasButtonToggled)
+                if (!wasToggled)
                 {
                     ((THControls.ToolBarButton)sender).Toggled = false;
                     ((THControls.ToolBarButton)sender).setHighlight(false);
                 }
 
-                if (!wasToggled)
+                if (!wasToggleButton)
                 {
                     ((THControls.ToolBarButton)sender).ToggleButton = false;
                 }
