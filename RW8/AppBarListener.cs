@@ -401,7 +401,7 @@ namespace RW8
                 string savedButtonName = "";
                 ArrayList buttonNames = new ArrayList(), buttonPositions = new ArrayList();
 
-                for (int i = 0; i <= ((ICollection)_toolbar).Count - 1; i++)
+                for (int i = 0; i <= _toolbar.Count - 1; i++)
                 {
                     if (_toolbar.getFeatureSetEnabled(i))
                     {
