@@ -900,7 +900,7 @@ namespace RW8
 						case "jalnetro":
 							e.ButtonDataContext.ToggleButton = true;
 							e.ButtonDataContext.Toggled = true;
-							Point loc2 = new Point(0, 0);
+							Point mainMenuLocation = new Point(0, 0);
 							if (this._appbar.AutoHide)
 							{
 								blnIsAutoHide = true;
@@ -910,16 +910,16 @@ namespace RW8
 							{
 								case THControls.DockType.Top:
 								case THControls.DockType.OSSession:
-									loc2 = new Point(e.ButtonDataContext.Left, this._toolbar.ButtonHeight);
+									mainMenuLocation = new Point(e.ButtonDataContext.Left, this._toolbar.ButtonHeight);
 									break;
 								case THControls.DockType.Left:
-									loc2 = new Point(_toolbar.ButtonWidth, e.ButtonDataContext.Top);
+									mainMenuLocation = new Point(_toolbar.ButtonWidth, e.ButtonDataContext.Top);
 									break;
 								case THControls.DockType.Right:
-									loc2 = new Point(0, e.ButtonDataContext.Top);
+									mainMenuLocation = new Point(0, e.ButtonDataContext.Top);
 									break;
 							}
-							DisplayMenuEvent.Invoke("testRig", this._appbar.ThisAsWinForm, loc2);
+							DisplayMenuEvent.Invoke("testRig", this._appbar.ThisAsWinForm, mainMenuLocation);
 							if (blnIsAutoHide)
 							{
 								this._appbar.AutoHide = true;

@@ -1236,9 +1236,9 @@ namespace RW8
                         //Check if file exists - before writing opening a streamreader for it						
                         if (File.Exists(_settings.CurrentPath.UserPath + "\\actLog.txt"))
                         {
-                            StreamReader fileReader2 = new StreamReader(_settings.CurrentPath.UserPath + "\\actLog.txt");
-                            strRWActLog = fileReader2.ReadToEnd();
-                            fileReader2.Close();
+                            StreamReader userLogReader = new StreamReader(_settings.CurrentPath.UserPath + "\\actLog.txt");
+                            strRWActLog = userLogReader.ReadToEnd();
+                            userLogReader.Close();
                         }
 
                         // The user log is rewritten whole from its earlier content plus the add-in
